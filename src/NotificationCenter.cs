@@ -88,7 +88,7 @@ public class NotificationCenter : SceneSingleton<NotificationCenter>
 	//---------------------------------------
 	#region Public Methods
 
-	public void AddObserver(Observer observer, string message, GameObject sender)
+	public void AddObserver(Observer observer, string message, GameObject sender = null)
 	{
 		Observing observing = null;
 		List<Observing> observings = null;

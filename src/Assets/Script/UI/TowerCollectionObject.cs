@@ -31,7 +31,7 @@ public class TowerCollectionObject : MonoBehaviour {
 	
 	public void SetTowerData(TowerData towerData)
 	{
-		block = GameObjectPool.Instantiate(SceneSingleton<BlockManager>.Instance.blockPrefabSampleDic[towerData.Value]);
+		block = GameObjectPool.Instantiate<Block>(SceneSingleton<BlockManager>.Instance.blockPrefabSampleDic[towerData.Value]);
 		
 		if (block == null)
 		{

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DatabaseEnums;
 
 public class SkillManager : SceneSingleton<SkillManager> {
 	#region public

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DatabaseEnums;
 
 public class ZombieManager : SceneSingleton<ZombieManager> 
 {
@@ -263,7 +262,7 @@ public class ZombieManager : SceneSingleton<ZombieManager>
 		for (int i = 0; i < this.zombiesOnWaveList.Count; ++i) 
 		{
 			Zombie currentZombie = this.zombiesOnWaveList [i];
-			if (currentZombie.status != EZombieStatus.onWave)
+			if (currentZombie.status != Zombie.EZombieStatus.Live)
 				continue;
 
 			float col_float = (currentZombie.transform.localPosition.z + tileWidth/2) / tileWidth;

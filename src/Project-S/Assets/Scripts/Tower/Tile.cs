@@ -179,7 +179,7 @@ public class Tile : MonoBehaviour
                 Zombie zombie = zombieManager.ZombiesOnWaveList[i];
                 var dist = Vector3.Distance(transform.position, zombie.transform.position);
 
-                if (zombie.status == ZombieStatus.Alive && currentBlock != null && dist <= range)
+                if (zombie.status == Zombie.EZombieStatus.Live && currentBlock != null && dist <= range)
                 {
                     bool tryAttack = currentBlock.Attack(zombie);
                     if (tryAttack)

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using GameDataEditor;
 using UnityEngine;
 
 public class GameManager : SceneSingleton<GameManager>
@@ -1434,7 +1433,7 @@ public class GameManager : SceneSingleton<GameManager>
 		string zoneId = (string)notification.userInfo["zoneId"];
 		Dictionary<string, int> watchCountDict = (Dictionary<string, int>)notification.userInfo["watchCountDict"];
 		
-		if(result == EAdsResult.Success)
+		if(result == EAdsResult.Finished)
 		{
 			if(zoneId.Equals("ItemRewardVideo"))
 			{

@@ -1,0 +1,6 @@
+public enum EGameStatus
+{
+	Idle,
+	Animating,
+	GameOver,
+}

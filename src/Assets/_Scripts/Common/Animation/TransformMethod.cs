@@ -1,0 +1,7 @@
+public enum TransformMethod
+{
+    Linear,
+    EaseIn,
+    EaseOut,
+    Bounce,
+}

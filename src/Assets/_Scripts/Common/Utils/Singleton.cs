@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class Singleton<T> : SceneSingleton<T> where T : MonoBehaviour
+{
+}

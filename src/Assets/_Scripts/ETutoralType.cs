@@ -1,0 +1,11 @@
+public enum ETutoralType
+{
+	GamePlay,
+	PlayGame,
+	ItemConstructor,
+	ItemHammer,
+	SkillDamageUpgrade,
+	SkillCriticalHit,
+	SkillAttakRange,
+	StartZombieWave,
+}

@@ -1,0 +1,4 @@
+public interface ITowerAnimationEvent
+{
+    void FireAnimationEffect();
+}

@@ -1,0 +1,5 @@
+public enum EAdsReadyState
+{
+    Ready,
+    NotReady,
+}

@@ -1,0 +1,8 @@
+public enum MoveDirection
+{
+    Unknown,
+    Right,
+    Top,
+    Left,
+    Bottom,
+}

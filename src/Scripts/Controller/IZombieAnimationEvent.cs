@@ -1,0 +1,6 @@
+public interface IZombieAnimationEvent
+{
+    void AddAnimationEffect();
+    void DeadAnimationEnded();
+    void Attack();
+}

@@ -1,0 +1,6 @@
+public enum EPassiveSkillIconState
+{
+	Locked,
+	Unlocked,
+	Enabled,
+}
