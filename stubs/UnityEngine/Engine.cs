@@ -120,6 +120,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			foreach (GameObject g in objects.ToArray()) if (g.transform.parent == null) DestroyNow(g);
+			foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
 			objects.Clear();
 			behaviours.Clear();
 			coroutines.Clear();
