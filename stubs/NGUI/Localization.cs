@@ -1,4 +1,5 @@
 // Stand-in for NGUI's Localization: reads the TextAsset "Localization" (CSV: KEY, then one column a language).
+using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
@@ -6,7 +7,7 @@ using UnityEngine;
 public static class Localization
 {
 	static string mLanguage = "English";
-	static TextAsset mAsset;
+	static byte[] mBytes;
 	static List<string> mLanguages = new List<string>();
 	static Dictionary<string, List<string>> mDictionary = new Dictionary<string, List<string>>();
 
@@ -32,14 +33,15 @@ public static class Localization
 	static void Load()
 	{
 		TextAsset asset = Resources.Load<TextAsset>("Localization");
-		if (ReferenceEquals(asset, mAsset))
+		byte[] bytes = asset == null ? null : asset.bytes;
+		if (bytes == mBytes || bytes != null && mBytes != null && bytes.AsSpan().SequenceEqual(mBytes))
 			return;
-		mAsset = asset;
+		mBytes = bytes;
 		mLanguages = new List<string>();
 		mDictionary = new Dictionary<string, List<string>>();
-		if (asset == null)
+		if (bytes == null)
 			return;
-		List<List<string>> rows = ReadCsv(Encoding.UTF8.GetString(asset.bytes).TrimStart('\uFEFF'));
+		List<List<string>> rows = ReadCsv(Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'));
 		if (rows.Count == 0)
 			return;
 		mLanguages = rows[0];

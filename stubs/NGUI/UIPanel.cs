@@ -4,7 +4,7 @@ using UnityEngine;
 public class UIPanel : UIRect
 {
 	[SerializeField] float mAlpha = 1f;
-	[SerializeField] Vector2 mClipOffset;
+	[SerializeField] Vector2 mClipOffset = new Vector2(0f, 0f);
 
 	public override float alpha { get { return mAlpha; } set { mAlpha = value; } }
 	public Vector2 clipOffset { get { return mClipOffset; } }
