@@ -3,11 +3,18 @@ using UnityEngine;
 
 static class Fresh
 {
-    // A clean engine and an empty save folder; returns the folder.
-    public static string Start()
+    // An empty save folder of its own for a test.
+    public static string Folder()
     {
         string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Path.GetRandomFileName());
         Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    // A clean engine and an empty save folder; returns the folder.
+    public static string Start()
+    {
+        string dir = Folder();
         Application.persistentDataPath = dir;
         Engine.Reset();
         return dir;

@@ -21,7 +21,7 @@ namespace UnityEngine
 			Time.unscaledDeltaTime = frameStep;
 			Time.deltaTime = frameStep * Time.timeScale;
 			Time.unscaledTime += frameStep;
-			Time.time += Time.deltaTime;
+			Time.timeAsDouble += (double)frameStep * Time.timeScale;
 			Input.NextFrame();
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (mb.live && !mb.started) { mb.started = true; Messages.Send(mb, "Start", null); }
@@ -127,7 +127,8 @@ namespace UnityEngine
 			pendingDestroy.Clear();
 			errors.Clear();
 			frame = 0;
-			Time.time = Time.deltaTime = Time.unscaledDeltaTime = Time.unscaledTime = 0f;
+			Time.timeAsDouble = 0;
+			Time.deltaTime = Time.unscaledDeltaTime = Time.unscaledTime = 0f;
 			Time.timeScale = 1f;
 			Input.Clear();
 			PlayerPrefs.Reload();

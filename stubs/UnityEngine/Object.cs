@@ -43,8 +43,8 @@ namespace UnityEngine
 
 		internal static void MakePrefab(GameObject go)
 		{
-			go.transform.SetParent(null, false);
 			go.prefab = true;
+			go.transform.SetParent(null, false);
 		}
 
 		static bool Dead(Object o) => (object)o == null || o.destroyed;
