@@ -20,6 +20,7 @@ public static partial class ExampleGame
 		Directory.CreateDirectory(saveFolder);
 		Application.persistentDataPath = Path.GetFullPath(saveFolder);
 		BuildScene();
+		guideAlert = false;
 		Frames(FramesPerSecond);
 	}
 
@@ -32,8 +33,15 @@ public static partial class ExampleGame
 
 	public static void Frames(int count)
 	{
-		for (int i = 0; i < count; i++) Engine.RunFrame();
+		for (int i = 0; i < count; i++)
+		{
+			Engine.RunFrame();
+			guideAlert |= TutorialManager.Instance.uiParent.GetComponentsInChildren(typeof(Transform), false).Any(t => t.transform.localScale.x > 1.01f);
+		}
 	}
+
+	// A tutorial guide's pointer bouncing larger since the last screen: the alert of an input the guide does not take.
+	static bool guideAlert;
 
 	// One typed command, then a second of game time; returns the screen (or a note).
 	public static string Command(string line)
@@ -189,6 +197,9 @@ public static partial class ExampleGame
 		if (road != null && road.Count > 0) text.Append("zombies on the road: ").Append(string.Join(", ", road.Select(z => Bare(z.name) + " " + z.HP + "/" + z.ZombieData.Hp + " hp"))).Append('\n');
 		if (AdsManager.Instance.rewardAdsObject_IceCreamTruck.GetComponent<Animator>().state == "Appear") text.Append("the ice-cream truck is here (touch IceCreamTruck)\n");
 		if (GameManager.Instance.endingCinema.gameObject.activeSelf) text.Append("the ending cinema plays\n");
+		foreach (CollectionButton b in Object.FindObjectsOfType<CollectionButton>()) if (b.notiNewIcon.gameObject.activeSelf) text.Append("new mark on ").Append(Bare(b.name)).Append('\n');
+		if (guideAlert) text.Append("the tutorial guide flashes its alert: not that move\n");
+		guideAlert = false;
 		return text.Append("buttons: ").Append(string.Join(", ", buttons)).Append("\n\n").ToString();
 	}
 }

@@ -17,7 +17,9 @@ public class LaunchTests
         string save = Fresh.Folder();
         ExampleGame.SkipTutorial(save);
         ExampleGame.Start(save, true);
-        ExampleGame.Click("OkButton");
+        ExampleGame.Command("click OkButton");
+        ExampleGame.Command("click OkButton");
+        ExampleGame.Click("OkButton"); // the daily bonus
         ExampleGame.Frames(30);
         int blocks = 0;
         foreach (string line in ExampleGame.Screen().Split('\n'))

@@ -6,12 +6,12 @@ using UnityEngine;
 
 public static class Localization
 {
-	static string mLanguage = "English";
 	static byte[] mBytes;
 	static List<string> mLanguages = new List<string>();
 	static Dictionary<string, List<string>> mDictionary = new Dictionary<string, List<string>>();
 
-	public static string language { get { return mLanguage; } set { mLanguage = value; } }
+	// As NGUI: the choice is kept in PlayerPrefs "Language", English until one is chosen.
+	public static string language { get { return PlayerPrefs.HasKey("Language") ? PlayerPrefs.GetString("Language") : "English"; } set { PlayerPrefs.SetString("Language", value); } }
 
 	public static string Get(string key)
 	{
@@ -23,7 +23,7 @@ public static class Localization
 		if (key == null)
 			return null;
 		Load();
-		int col = mLanguages.IndexOf(mLanguage);
+		int col = mLanguages.IndexOf(language);
 		List<string> values;
 		if (col > 0 && mDictionary.TryGetValue(key, out values) && col < values.Count && values[col].Length > 0)
 			return values[col];

@@ -75,7 +75,8 @@ public class TransformBehaviour : MonoBehaviour
         return Play(data.time, delegate (float t)
         {
             Vector3 value = Value(data, t);
-            target.localPosition = target.localPosition == last ? value : target.localPosition + (value - last);
+            // A target already put at the end (its owner's last step) is not a relative move.
+            target.localPosition = target.localPosition == last || target.localPosition == data.to ? value : target.localPosition + (value - last);
             last = value;
         });
     }

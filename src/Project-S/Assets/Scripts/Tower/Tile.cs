@@ -134,7 +134,7 @@ public class Tile : MonoBehaviour
         lineRenderer.loop = true;
 
         int i = 0;
-        float range = currentBlock.TowerData.AttackRange * PassiveData.ATTACK_RANGE;
+        float range = currentBlock.TowerData.AttackRange * PassiveData.ATTACK_RANGE * SkillManager.Instance.GetCurrentSkillValue(ESkillType.Skill_AttackRange);
         for (float theta = 0.0f; theta < 2 * Mathf.PI; theta += 0.1f)
         {
             float x = range * Mathf.Cos(theta);
@@ -173,7 +173,7 @@ public class Tile : MonoBehaviour
 
         while (currentBlock != null && currentBlock.CanAttack)
         {
-            float range = currentBlock.TowerData.AttackRange * PassiveData.ATTACK_RANGE;
+            float range = currentBlock.TowerData.AttackRange * PassiveData.ATTACK_RANGE * skillManager.GetCurrentSkillValue(ESkillType.Skill_AttackRange);
             for (int i = 0; i < zombieManager.ZombiesOnWaveList.Count; i++)
             {
                 Zombie zombie = zombieManager.ZombiesOnWaveList[i];

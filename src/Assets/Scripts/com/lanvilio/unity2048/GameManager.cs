@@ -1732,6 +1732,7 @@ public class GameManager : SceneSingleton<GameManager>
 		bool isRestoredGame = (bool)obj;
 		List<Func<bool>> actionList = new List<Func<bool>>();
 		actionList.Add(this.MakeTutorialPopup);
+		actionList.Add(this.MakeDailyBonusPopup);
 		if(!isRestoredGame)
 		{
 			actionList.Add(this.MakeTowerContinuePopup);
