@@ -87,6 +87,8 @@ public static partial class ExampleGame
 	{
 		int i = Array.IndexOf(new[] { "right", "top", "left", "bottom" }, direction);
 		if (i < 0) return false;
+		UIScrollView pages = Modal()?.GetComponentInChildren(typeof(UIScrollView)) as UIScrollView;
+		if (pages != null && i % 2 == 0) { pages.Drag(i == 0 ? 544 : -544); return true; }
 		Vector3 centre = new Vector3(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2, 0);
 		Drag(centre, centre + new Vector3(i == 0 || i == 3 ? 212 : -212, i < 2 ? 212 : -212, 0));
 		return true;
@@ -197,6 +199,8 @@ public static partial class ExampleGame
 		if (road != null && road.Count > 0) text.Append("zombies on the road: ").Append(string.Join(", ", road.Select(z => Bare(z.name) + " " + z.HP + "/" + z.ZombieData.Hp + " hp"))).Append('\n');
 		if (AdsManager.Instance.rewardAdsObject_IceCreamTruck.GetComponent<Animator>().state == "Appear") text.Append("the ice-cream truck is here (touch IceCreamTruck)\n");
 		if (GameManager.Instance.endingCinema.gameObject.activeSelf) text.Append("the ending cinema plays\n");
+		if (Modal()?.GetComponent<TutorialPopup>() is TutorialPopup help)
+			text.Append("page ").Append(help.pager.FindIndex(p => p.spriteName.EndsWith("page02")) + 1).Append(" of ").Append(help.pager.Count).Append(" (swipe left|right)\n");
 		foreach (CollectionButton b in Object.FindObjectsOfType<CollectionButton>()) if (b.notiNewIcon.gameObject.activeSelf) text.Append("new mark on ").Append(Bare(b.name)).Append('\n');
 		if (guideAlert) text.Append("the tutorial guide flashes its alert: not that move\n");
 		guideAlert = false;

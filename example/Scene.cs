@@ -385,6 +385,9 @@ public static partial class ExampleGame
 
 		var help = P<TutorialPopup>("TutorialPopup");
 		help.pager = new List<UISprite> { S(help.gameObject, "Page1"), S(help.gameObject, "Page2"), S(help.gameObject, "Page3") };
+		help.scroll = Add<UIScrollView>(help.gameObject, "Pages");
+		help.scroll.gameObject.AddComponent<UIPanel>();
+		help.scroll.contentOverflow = 544 * 2;
 		L(help.gameObject, "HelpTitle", "How to play");
 		Btns(help.gameObject, help, "OkButton");
 		popups.tutorialPopupSample = Asset(help).gameObject;

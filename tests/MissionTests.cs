@@ -111,11 +111,12 @@ public class MissionTests : IDisposable
         missions = MissionManager.Instance;
         Assert.Equal(3, missions.GetUserMissionData("kill_zombie_5").value);
         Assert.Equal(3, missions.GetUserMissionData("kill_zombie_one_game_10").value);
-        GameManager.Instance.ReStartGame();
+        ExampleGame.Command("wait 3");
+        foreach (string button in new[] { "OptionButton", "RestartButton", "YesButton" }) ExampleGame.Command("click " + button);
         Assert.Equal(3, missions.GetUserMissionData("kill_zombie_5").value);
         Assert.Equal(0, missions.GetUserMissionData("kill_zombie_one_game_10").value);
         Assert.True(missions.IsComplete("build_tower_8_1"));
-        ExampleGame.Command("wait 4");
+        ExampleGame.Command("wait 3");
         Assert.Contains("open: CurrentMissionUI", ExampleGame.Command("click MissionButton"));
     }
 

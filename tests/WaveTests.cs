@@ -44,7 +44,7 @@ public class WaveTests
     }
 
     [Fact]
-    public void ATowerShootsWithinItsRangeTimesThePassiveRange()
+    public void ATowerShootsWithinItsRangeTimesThePassiveRangeAndTheRangeSkill()
     {
         NewGame((1, 2, 16), (2, 1, 16));
         string coin = ExampleGame.Label("Coin"), life = $"{PassiveData.ZOMBIE_CAGE_HP - 2}/{PassiveData.ZOMBIE_CAGE_HP}";
@@ -62,6 +62,11 @@ public class WaveTests
         finally { PassiveData.ResetValues(); }
         Assert.Equal(3, ZombieManager.Instance.GetZombieKills());
         Assert.Equal((life, $"{int.Parse(coin) + 15}"), (ExampleGame.Label("Life"), ExampleGame.Label("Coin")));
+        SkillManager.Instance.UseSkill(ESkillType.Skill_AttackRange, 25);
+        ExampleGame.Command("click WaveButton");
+        ExampleGame.Command("wait 15");
+        Assert.True(ZombieManager.Instance.GetZombieKills() > 3);
+        Assert.Equal(life, ExampleGame.Label("Life"));
     }
 
     [Fact]

@@ -7,5 +7,5 @@ public class UIPanel : UIRect
 	[SerializeField] Vector2 mClipOffset = new Vector2(0f, 0f);
 
 	public override float alpha { get { return mAlpha; } set { mAlpha = value; } }
-	public Vector2 clipOffset { get { return mClipOffset; } }
+	public Vector2 clipOffset { get { return mClipOffset; } internal set { mClipOffset = value; } }
 }

@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using GoogleMobileAds.Api;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+public class StoreTests
+{
+    // A new game after the tutorial, with no help or daily-bonus popup; the best tower of earlier games given.
+    static string Begin(int bestTower = 0, string save = null)
+    {
+        save ??= Fresh.Folder();
+        ExampleGame.SkipTutorial(save);
+        Application.persistentDataPath = save;
+        PlayerPrefs.SetInt("tutorial_popup_show", 1);
+        PlayerPrefs.SetInt("last_daily_bonus_day", DateTime.Now.DayOfYear);
+        if (bestTower > 0) PlayerPrefs.SetInt("max_tower_score", bestTower);
+        ExampleGame.Start(save, true);
+        return save;
+    }
+
+    // The ad zones played to their end from now on.
+    static List<string> Watched()
+    {
+        var zones = new List<string>();
+        NotificationCenter.Instance.AddObserver(n => zones.Add((string)n.userInfo["zoneId"]), Message.AdsManager_Ads_WatchFinished);
+        return zones;
+    }
+
+    static int Count(EItemType type) => ItemManager.Instance.GetItemCount(type);
+
+    [Fact]
+    public void TheStoreShowsItsPricesAndAnUnpaidPurchaseGrantsNothing()
+    {
+        Begin();
+        ExampleGame.Command("click MissionOkButton");
+        ExampleGame.Command("swipe left");
+        string screen = ExampleGame.Command("click ConstructorButton");
+        Assert.Contains("open: StorePopup", screen);
+        Assert.Equal("x5", ExampleGame.Label("CleanerPackCount"));
+        Assert.Equal("$0.99", ExampleGame.Label("CleanerPackPrice"));
+        screen = ExampleGame.Command("click BuyCleanerButton");
+        Assert.Contains("open: StorePopup", screen);
+        Assert.Null(ExampleGame.Label("Loading"));
+        Assert.Equal("0", ExampleGame.Label("CleanerCount"));
+        Assert.Equal(0, Count(EItemType.Item_Cleaner));
+    }
+
+    [Fact]
+    public void APaidPackAddsItsItemsOnce()
+    {
+        Begin();
+        ExampleGame.Command("click MissionOkButton");
+        ExampleGame.Command("click StoreButton");
+        PurchasingStandIn.payNextPurchase = true;
+        Assert.DoesNotContain("StorePopup", ExampleGame.Command("click BuyVaccineButton"));
+        Assert.Equal(5, Count(EItemType.Item_Vaccine));
+        ExampleGame.Command("click StoreButton");
+        ExampleGame.Command("click BuyVaccineButton");
+        Assert.Equal(5, Count(EItemType.Item_Vaccine));
+        Assert.Equal("5", ExampleGame.Label("VaccineCount"));
+    }
+
+    [Fact]
+    public void InterstitialsPlayOnRetryGameOverAndResumeUntilAdsAreRemoved()
+    {
+        string save = Begin();
+        ExampleGame.Command("click MissionOkButton");
+        ExampleGame.Command("swipe left");
+        ExampleGame.Command("quit");
+        string archive = Path.Combine(save, "game.archive.data");
+        File.WriteAllText(archive, File.ReadAllText(archive).Replace("\"totalTurns\":1", "\"totalTurns\":49"));
+        Begin(0, save);
+        List<string> watched = Watched();
+        void Retry() { ExampleGame.Command("click MissionOkButton"); ExampleGame.Command("click OptionButton"); ExampleGame.Command("click RestartButton"); ExampleGame.Command("click YesButton"); }
+        Retry();
+        Assert.Empty(watched);
+        ExampleGame.Command("click MissionOkButton");
+        ExampleGame.Command("swipe left");
+        ExampleGame.Command("quit");
+        File.WriteAllText(archive, File.ReadAllText(archive).Replace("\"totalTurns\":1", "\"totalTurns\":50"));
+        Begin(0, save);
+        watched = Watched();
+        Retry();
+        NotificationCenter.Instance.SendNotification(Message.Create_GameOver_Popup, new Dictionary<string, object> { { "result", "fail" } });
+        ExampleGame.Command("click OkButton");
+        ExampleGame.Command("wait 11");
+        ExampleGame.Command("pause");
+        ExampleGame.Command("resume");
+        Assert.Equal(new[] { "RetryVideo", "GameOverVideo", "PauseVideo" }, watched);
+        Assert.Equal(1f, Time.timeScale);
+
+        ExampleGame.Command("click MissionOkButton");
+        PurchasingStandIn.payNextPurchase = true;
+        Assert.DoesNotContain("RemoveAdButton", ExampleGame.Command("click RemoveAdButton"));
+        Assert.Equal(RemoveAdButton.NO_AD_KEY, PlayerPrefs.GetString("no_ad"));
+        watched.Clear();
+        NotificationCenter.Instance.SendNotification(Message.Create_GameOver_Popup, new Dictionary<string, object> { { "result", "fail" } });
+        ExampleGame.Command("click OkButton");
+        ExampleGame.Command("wait 11");
+        Assert.Empty(watched);
+        Assert.True(GameManager.Instance.IsNoAdPurchasedUser());
+    }
+
+    [Fact]
+    public void TheIceCreamTruckGrantsAnItemForAWatchedVideo()
+    {
+        Begin();
+        ExampleGame.Command("click MissionOkButton");
+        ExampleGame.Command("swipe left");
+        Animator truck = AdsManager.Instance.rewardAdsObject_IceCreamTruck.GetComponent<Animator>();
+        ExampleGame.Command("wait 115");
+        Assert.NotEqual("Appear", truck.state);
+        ExampleGame.Command("wait 10");
+        Assert.Contains("the ice-cream truck is here", ExampleGame.Screen());
+        Assert.Contains("Watch a video", ExampleGame.Command("touch IceCreamTruck"));
+        ExampleGame.Command("click NoButton");
+        Assert.Equal("Idle", truck.state);
+        ExampleGame.Command("wait 115");
+        Assert.Equal("Idle", truck.state);
+        ExampleGame.Command("wait 10");
+        Assert.Equal("Appear", truck.state);
+
+        ExampleGame.Command("touch IceCreamTruck");
+        UnityEngine.Random.InitState(7);
+        ExampleGame.Command("click YesButton");
+        ExampleGame.Command("wait 11");
+        int items = Count(EItemType.Item_Undo) + Count(EItemType.Item_Constructor) + Count(EItemType.Item_Cleaner) + Count(EItemType.Item_Vaccine);
+        Assert.InRange(items, 1, 2);
+        Assert.StartsWith("You got ", ExampleGame.Label("AlertMessage"));
+        Assert.Equal("Idle", truck.state);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TheTowerContinueOfferPlacesHalfTheBestTowerOrSaysNoVideo(bool failLoads)
+    {
+        AdMobStandIn.failLoads = failLoads;
+        try
+        {
+            Begin(1024);
+            Assert.Contains("Lv.9 tower", ExampleGame.Label("AlertMessage"));
+            ExampleGame.Command("click YesButton");
+            string screen = ExampleGame.Command("wait 11");
+            Assert.Equal(!failLoads, screen.Contains(" 512"));
+            Assert.Equal(failLoads, screen.Contains("No video is available"));
+        }
+        finally { AdMobStandIn.failLoads = false; }
+    }
+}
