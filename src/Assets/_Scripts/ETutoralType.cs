@@ -1,7 +1,7 @@
 public enum ETutoralType
 {
-	GamePlay,
 	PlayGame,
+	GamePlay = PlayGame,
 	ItemConstructor,
 	ItemHammer,
 	SkillDamageUpgrade,
