@@ -131,6 +131,8 @@ public static partial class ExampleGame
 	static GameObject Modal()
 	{
 		GameObject popup = PopupManager.Instance.currentPopup;
+		Transform open = PopupManager.Instance.popupUiParent.transform;
+		for (int i = open.childCount - 1; i >= 0; i--) if (open.GetChild(i).gameObject.activeSelf) { popup = open.GetChild(i).gameObject; break; } // the front one
 		Transform rewards = MissionUIManager.Instance.missionRewardUIParent.transform;
 		for (int i = 0; popup == null && i < rewards.childCount; i++)
 			if (rewards.GetChild(i).gameObject.activeSelf) popup = rewards.GetChild(i).gameObject;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -29,15 +30,32 @@ public class StoreTests
         return zones;
     }
 
+    // A first move of the board (a swipe that moves nothing does not count).
+    static void Move()
+    {
+        ExampleGame.Command("click MissionOkButton");
+        ExampleGame.Command("swipe left");
+        if (!GameManager.Instance.finishedFirstMove) ExampleGame.Command("swipe right");
+    }
+
+    // The game saved on losing focus after a first move, its turns set to that many, and launched again.
+    static void Relaunch(string save, int turns)
+    {
+        Move();
+        ExampleGame.Command("quit");
+        string archive = Path.Combine(save, "game.archive.data");
+        File.WriteAllText(archive, Regex.Replace(File.ReadAllText(archive), "\"totalTurns\":\\d+", "\"totalTurns\":" + turns));
+        Begin(0, save);
+    }
+
     static int Count(EItemType type) => ItemManager.Instance.GetItemCount(type);
 
     [Fact]
     public void TheStoreShowsItsPricesAndAnUnpaidPurchaseGrantsNothing()
     {
         Begin();
-        ExampleGame.Command("click MissionOkButton");
-        ExampleGame.Command("swipe left");
-        string screen = ExampleGame.Command("click ConstructorButton");
+        Move();
+        string screen = ExampleGame.Command("click UndoButton");
         Assert.Contains("open: StorePopup", screen);
         Assert.Equal("x5", ExampleGame.Label("CleanerPackCount"));
         Assert.Equal("$0.99", ExampleGame.Label("CleanerPackPrice"));
@@ -67,29 +85,21 @@ public class StoreTests
     public void InterstitialsPlayOnRetryGameOverAndResumeUntilAdsAreRemoved()
     {
         string save = Begin();
-        ExampleGame.Command("click MissionOkButton");
-        ExampleGame.Command("swipe left");
-        ExampleGame.Command("quit");
-        string archive = Path.Combine(save, "game.archive.data");
-        File.WriteAllText(archive, File.ReadAllText(archive).Replace("\"totalTurns\":1", "\"totalTurns\":49"));
-        Begin(0, save);
+        Relaunch(save, 49);
         List<string> watched = Watched();
         void Retry() { ExampleGame.Command("click MissionOkButton"); ExampleGame.Command("click OptionButton"); ExampleGame.Command("click RestartButton"); ExampleGame.Command("click YesButton"); }
         Retry();
         Assert.Empty(watched);
-        ExampleGame.Command("click MissionOkButton");
-        ExampleGame.Command("swipe left");
-        ExampleGame.Command("quit");
-        File.WriteAllText(archive, File.ReadAllText(archive).Replace("\"totalTurns\":1", "\"totalTurns\":50"));
-        Begin(0, save);
+        Relaunch(save, 50);
         watched = Watched();
+        ExampleGame.Command("click MissionOkButton");
+        ExampleGame.Command("pause");
+        ExampleGame.Command("resume");
         Retry();
         NotificationCenter.Instance.SendNotification(Message.Create_GameOver_Popup, new Dictionary<string, object> { { "result", "fail" } });
         ExampleGame.Command("click OkButton");
         ExampleGame.Command("wait 11");
-        ExampleGame.Command("pause");
-        ExampleGame.Command("resume");
-        Assert.Equal(new[] { "RetryVideo", "GameOverVideo", "PauseVideo" }, watched);
+        Assert.Equal(new[] { "PauseVideo", "RetryVideo", "GameOverVideo" }, watched);
         Assert.Equal(1f, Time.timeScale);
 
         ExampleGame.Command("click MissionOkButton");
@@ -108,8 +118,7 @@ public class StoreTests
     public void TheIceCreamTruckGrantsAnItemForAWatchedVideo()
     {
         Begin();
-        ExampleGame.Command("click MissionOkButton");
-        ExampleGame.Command("swipe left");
+        Move();
         Animator truck = AdsManager.Instance.rewardAdsObject_IceCreamTruck.GetComponent<Animator>();
         ExampleGame.Command("wait 115");
         Assert.NotEqual("Appear", truck.state);
@@ -126,7 +135,8 @@ public class StoreTests
         ExampleGame.Command("touch IceCreamTruck");
         UnityEngine.Random.InitState(7);
         ExampleGame.Command("click YesButton");
-        ExampleGame.Command("wait 11");
+        // the game stays paused (timeScale 1e-6) until its delayed post of the reward comes due
+        for (int i = 0; i < 40 && ExampleGame.Label("AlertMessage") == null; i++) ExampleGame.Command("wait 1");
         int items = Count(EItemType.Item_Undo) + Count(EItemType.Item_Constructor) + Count(EItemType.Item_Cleaner) + Count(EItemType.Item_Vaccine);
         Assert.InRange(items, 1, 2);
         Assert.StartsWith("You got ", ExampleGame.Label("AlertMessage"));

@@ -12,7 +12,7 @@ namespace UnityEngine
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
 		internal bool done;
-		float until;
+		double until;
 		int yieldFrame;
 
 		Coroutine() { }
@@ -47,7 +47,7 @@ namespace UnityEngine
 		internal bool Ready()
 		{
 			if (done || yieldFrame >= Engine.frame) return false;
-			if (wait is WaitForSeconds w) return Time.time >= until;
+			if (wait is WaitForSeconds w) return Time.timeAsDouble >= until;
 			if (wait is WaitForSecondsRealtime r) return Time.unscaledTime >= until;
 			if (wait is Coroutine c) return c.done;
 			return true;
@@ -72,7 +72,7 @@ namespace UnityEngine
 				if (top.Current is IEnumerator nested) { stack.Push(nested); continue; }
 				wait = top.Current;
 				yieldFrame = Engine.frame;
-				if (wait is WaitForSeconds w) until = Time.time + w.seconds;
+				if (wait is WaitForSeconds w) until = Time.timeAsDouble + w.seconds;
 				if (wait is WaitForSecondsRealtime r) until = Time.unscaledTime + r.seconds;
 				return;
 			}

@@ -128,7 +128,8 @@ namespace UnityEngine
 			errors.Clear();
 			frame = 0;
 			Time.timeAsDouble = 0;
-			Time.deltaTime = Time.unscaledDeltaTime = Time.unscaledTime = 0f;
+			Time.deltaTime = Time.unscaledDeltaTime = 0f;
+			Time.unscaledTime = 0;
 			Time.timeScale = 1f;
 			Input.Clear();
 			PlayerPrefs.Reload();

@@ -9,6 +9,6 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
-		internal static float unscaledTime;
+		internal static double unscaledTime;
 	}
 }

@@ -55,54 +55,36 @@ public class TransformBehaviour : MonoBehaviour
 
     protected IEnumerator MoveWorldCoroutine(object obj)
     {
-        TransformData<Vector3> data = (TransformData<Vector3>)obj;
-        Transform target = TargetOf(data);
-        Vector3 last = target.position;
-        return Play(data.time, delegate (float t)
-        {
-            // Keeps what others (a relative move) added since the last step.
-            Vector3 value = Value(data, t);
-            target.position = target.position == last ? value : target.position + (value - last);
-            last = value;
-        });
+        return Move((TransformData<Vector3>)obj, false, false);
     }
 
     protected IEnumerator MoveLocalCoroutine(object obj)
     {
-        TransformData<Vector3> data = (TransformData<Vector3>)obj;
-        Transform target = TargetOf(data);
-        Vector3 last = target.localPosition;
-        return Play(data.time, delegate (float t)
-        {
-            Vector3 value = Value(data, t);
-            // A target already put at the end (its owner's last step) is not a relative move.
-            target.localPosition = target.localPosition == last || target.localPosition == data.to ? value : target.localPosition + (value - last);
-            last = value;
-        });
+        return Move((TransformData<Vector3>)obj, true, false);
     }
 
     protected IEnumerator MoveWorldRelativeCoroutine(object obj)
     {
-        TransformData<Vector3> data = (TransformData<Vector3>)obj;
-        Transform target = TargetOf(data);
-        Vector3 last = data.from;
-        return Play(data.time, delegate (float t)
-        {
-            Vector3 value = Value(data, t);
-            target.position = target.position + (value - last);
-            last = value;
-        });
+        return Move((TransformData<Vector3>)obj, false, true);
     }
 
     protected IEnumerator MoveLocalRelativeCoroutine(object obj)
     {
-        TransformData<Vector3> data = (TransformData<Vector3>)obj;
+        return Move((TransformData<Vector3>)obj, true, true);
+    }
+
+    // A relative move adds its steps to wherever the target is; an absolute one keeps what others
+    // (a relative move) added since its last step, unless the target was put at the end by its owner.
+    private IEnumerator Move(TransformData<Vector3> data, bool local, bool relative)
+    {
         Transform target = TargetOf(data);
-        Vector3 last = data.from;
+        Func<Vector3> get = () => local ? target.localPosition : target.position;
+        Vector3 last = relative ? data.from : get();
         return Play(data.time, delegate (float t)
         {
-            Vector3 value = Value(data, t);
-            target.localPosition = target.localPosition + (value - last);
+            Vector3 value = Value(data, t), current = get();
+            Vector3 next = relative || !(current == last || current == data.to) ? current + (value - last) : value;
+            if (local) target.localPosition = next; else target.position = next;
             last = value;
         });
     }

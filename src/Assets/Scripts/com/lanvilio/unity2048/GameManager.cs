@@ -627,6 +627,7 @@ public class GameManager : SceneSingleton<GameManager>
 	{
 		PlayerPrefs.SetString("no_ad", RemoveAdButton.NO_AD_KEY);
 		PlayerPrefs.Save();
+		noAdPurchasedUser = 1;
 
 		removeAdButtonObject.SetActive(false);
 	}
