@@ -21,9 +21,13 @@ namespace GoogleMobileAds.Api
 			}
 		}
 
-		internal static AdFailedToLoadEventArgs NoFill()
+		// A load succeeds unless failLoads is set: raises the one event that says so.
+		internal static void Load(object sender, ref EventHandler<EventArgs> onLoaded, ref EventHandler<AdFailedToLoadEventArgs> onFailed)
 		{
-			return new AdFailedToLoadEventArgs { Message = "No fill" };
+			if (failLoads)
+				Raise(ref onFailed, sender, new AdFailedToLoadEventArgs { Message = "No fill" });
+			else
+				Raise(ref onLoaded, sender, EventArgs.Empty);
 		}
 	}
 }

@@ -23,10 +23,7 @@ namespace GoogleMobileAds.Api
 		public void LoadAd(AdRequest request)
 		{
 			loaded = !AdMobStandIn.failLoads;
-			if (loaded)
-				AdMobStandIn.Raise(ref OnAdLoaded, this, EventArgs.Empty);
-			else
-				AdMobStandIn.Raise(ref OnAdFailedToLoad, this, AdMobStandIn.NoFill());
+			AdMobStandIn.Load(this, ref OnAdLoaded, ref OnAdFailedToLoad);
 		}
 
 		public bool IsLoaded()
