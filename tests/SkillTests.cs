@@ -25,7 +25,7 @@ public class SkillTests
 
         Assert.Contains("Coin: 10\n", ExampleGame.Command("click TowerDamageButton"));
         Assert.Equal("100", ExampleGame.Label("TowerDamagePrice"));
-        Assert.StartsWith("120", ExampleGame.Label("TowerDamageValue"));
+        Assert.Equal("120%", ExampleGame.Label("TowerDamageValue"));
         Assert.Equal(1.1f, Skills.GetCurrentSkillValue(ESkillType.Skill_TowerDamage));
 
         var hits = new List<(float damage, float expected)>();

@@ -173,7 +173,7 @@ public class SkillButton : MonoBehaviour
 
     if (skillLevelLabel != null)
     {
-      skillLevelLabel.text = string.Format("{0}%", nextSkillData.ValuePercent.ToString());
+      skillLevelLabel.text = string.Format("{0}%", nextSkillData.ValuePercent.ToString("G7"));
     }
   }
 
