@@ -142,6 +142,21 @@ public class MissionTests : IDisposable
     }
 
     [Fact]
+    public void BuildingTheConditionTowerInAGameEnablesSlowRightAfterTheMove()
+    {
+        Launch(Fresh.Folder(), 0, 1, 2, 3, 4, 5, 6, 7, 8);
+        ExampleGame.Command("click MissionOkButton");
+        var board = new List<int>(new int[16]);
+        board[0] = board[4] = 16;
+        TileManager.Instance.RestoreArchiveData(board);
+        Assert.False(PassiveData.SLOW_ENABLED);
+
+        ExampleGame.Command("swipe right");
+        Assert.True(PassiveData.SLOW_ENABLED);
+        Assert.Equal(0.5f, PassiveData.SLOW_TIME);
+    }
+
+    [Fact]
     public void NothingCountsDuringTheTutorial()
     {
         ExampleGame.Start(Fresh.Folder(), true);

@@ -606,7 +606,7 @@ public class MissionManager : SceneSingleton<MissionManager>
             if (!completePassiveConditionKeyHashSet.Contains(conditionKey))
             {
                 completePassiveConditionKeyHashSet.Add(conditionKey);
-                NotificationCenter.Instance.PostNotification(Message.MissionManager_CheckPassive);
+                CheckPassive();
             }
         }
     }
