@@ -189,7 +189,8 @@ public class GameManager : SceneSingleton<GameManager>
 
 				waveIndex = archiveData.waveIndex;
 				goldZombieWaveIndex = archiveData.goldZombieWaveIndex;
-				ZombieWaveData curZombieWaveData = Singleton<GameDataManager>.Instance.GetZombieWaveData(waveIndex);
+				int lastWaveIndex = Singleton<GameDataManager>.Instance.GetAllZombieWaveDataList().Count - 1;
+				ZombieWaveData curZombieWaveData = Singleton<GameDataManager>.Instance.GetZombieWaveData(Math.Min(waveIndex, lastWaveIndex));
 				this.curZombieWaveData = curZombieWaveData;
 				
 				if(curZombieWaveData.Times > 0)
@@ -209,7 +210,7 @@ public class GameManager : SceneSingleton<GameManager>
 
 					for(int i = 0; i < archiveData.waveIndex; i++)
 					{
-						ZombieWaveData zombieWaveData = Singleton<GameDataManager>.Instance.GetZombieWaveData(i);
+						ZombieWaveData zombieWaveData = Singleton<GameDataManager>.Instance.GetZombieWaveData(Math.Min(i, lastWaveIndex));
 						turnCountForWave -= zombieWaveData.Turns;
 					}
 
