@@ -127,6 +127,7 @@ public static partial class ExampleGame
 		var iceCream = Add<RewardAdsObject>(world, "IceCreamTruck", W(-2.3f, 4.6f).x, 0, W(-2.3f, 4.6f).z);
 		iceCream.gameObject.AddComponent<Animator>();
 		iceCream.gameObject.AddComponent<BoxCollider>();
+		iceCream.gameObject.AddComponent<TruckClips>();
 		(iceCream.mainCamera, iceCream.giftIconObject) = (cam, Go(iceCream.gameObject, "Gift", 0, 1.5f, 0));
 
 		// The UI: NGUI widgets under one root panel, positions in screen pixels from the centre.
@@ -431,4 +432,10 @@ public static partial class ExampleGame
 		Btns(language.gameObject, language, "CloseButton");
 		popups.languagePopupSample = Asset(language).gameObject;
 	}
+}
+
+// The ice-cream truck's animation clips: only "Appear" brings the truck onto the screen, so only then can a tap hit it.
+class TruckClips : MonoBehaviour
+{
+	void LateUpdate() => GetComponent<BoxCollider>().enabled = GetComponent<Animator>().state == "Appear";
 }

@@ -120,14 +120,16 @@ public class StoreTests
         Begin();
         Move();
         Animator truck = AdsManager.Instance.rewardAdsObject_IceCreamTruck.GetComponent<Animator>();
-        ExampleGame.Command("wait 115");
+        Assert.DoesNotContain("Watch a video", ExampleGame.Command("touch IceCreamTruck"));
+        ExampleGame.Command("wait 114");
         Assert.NotEqual("Appear", truck.state);
         ExampleGame.Command("wait 10");
         Assert.Contains("the ice-cream truck is here", ExampleGame.Screen());
         Assert.Contains("Watch a video", ExampleGame.Command("touch IceCreamTruck"));
         ExampleGame.Command("click NoButton");
         Assert.Equal("Idle", truck.state);
-        ExampleGame.Command("wait 115");
+        Assert.DoesNotContain("Watch a video", ExampleGame.Command("touch IceCreamTruck"));
+        ExampleGame.Command("wait 114");
         Assert.Equal("Idle", truck.state);
         ExampleGame.Command("wait 10");
         Assert.Equal("Appear", truck.state);
