@@ -157,6 +157,33 @@ public class MissionTests : IDisposable
     }
 
     [Fact]
+    public void ANewGameTakesPassivesBackToTheirDefaultsBeforeTheUnlockedOnesApply()
+    {
+        Launch(Fresh.Folder(), 0);
+        (PassiveData.ZOMBIE_CAGE_HP, PassiveData.CRITICAL_CHANCE) = (7, 15);
+        (PassiveData.GOLD_ZOMBIE_CHANCE, PassiveData.GOLD_ZOMBIE_COIN) = (4, 2);
+        ExampleGame.Command("wait 3");
+        foreach (string button in new[] { "OptionButton", "RestartButton", "YesButton" }) ExampleGame.Command("click " + button);
+        Assert.Equal((5, 10f, 16, 1, 50), (PassiveData.ZOMBIE_CAGE_HP, PassiveData.CRITICAL_CHANCE, PassiveData.GOLD_ZOMBIE_CHANCE, PassiveData.GOLD_ZOMBIE_COIN, PassiveData.START_COIN));
+    }
+
+    [Fact]
+    public void AMissionClearWithBothCageLevelsUnlockedLeavesTheCagedZombiesCounted()
+    {
+        MissionManager missions = Launch(Fresh.Folder(), 0, 1, 2, 3, 4, 5, 6, 8, 9, 10, 11, 12, 13);
+        ExampleGame.Command("click MissionOkButton");
+        Assert.Equal(7, PassiveData.ZOMBIE_CAGE_HP);
+        ZombieManager.Instance.CreateZombie(1);
+        ZombieManager.Instance.ArrivedCage(ZombieManager.Instance.ZombiesOnWaveList.Last());
+        Assert.Equal("6/7", ExampleGame.Label("Life"));
+
+        missions.Check("use_constructer", "8", string.Empty);
+        ExampleGame.Frames(2);
+        Assert.True(missions.IsComplete(missions.GetAllMissionDataList()[7].Key));
+        Assert.Equal((7, "6/7"), (PassiveData.ZOMBIE_CAGE_HP, ExampleGame.Label("Life")));
+    }
+
+    [Fact]
     public void NothingCountsDuringTheTutorial()
     {
         ExampleGame.Start(Fresh.Folder(), true);

@@ -658,9 +658,9 @@ public class MissionManager : SceneSingleton<MissionManager>
                     if(PassiveData.ZOMBIE_CAGE_HP < (int)passiveData.Value)
                     {                        
                         SceneSingleton<EffectManager>.Instance.DamageUpgradeEffect(SceneSingleton<GameManager>.Instance.cageList[0].transform.position);
+                        PassiveData.ZOMBIE_CAGE_HP = (int)passiveData.Value;
+                        SceneSingleton<GameManager>.Instance.ResetMaxGameLife();
                     }
-                    PassiveData.ZOMBIE_CAGE_HP = (int)passiveData.Value;                    
-                    SceneSingleton<GameManager>.Instance.ResetMaxGameLife();
                 }
                 else if (passiveData.Type == "start_coin")
                 {
