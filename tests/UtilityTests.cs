@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Xml;
 using Xunit;
 
 public class UtilityTests
@@ -34,5 +36,19 @@ public class UtilityTests
 
         Assert.Equal(skills, Utility.LoadDataFromJSON<Dictionary<int, int>>("skills"));
         Assert.Equal(new List<string> { "hello" }, Utility.LoadDataFromJSON<List<string>>("localization_count_list"));
+    }
+
+    [Fact]
+    public void XmlFloatsReadWithADotOnACommaLocale()
+    {
+        var doc = new XmlDocument();
+        doc.LoadXml("<item><rate>0.5</rate></item>");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Assert.Equal(0.5f, Utility.XmlParseFloat(doc.DocumentElement, "rate"));
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 }

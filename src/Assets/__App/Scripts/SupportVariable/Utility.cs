@@ -139,7 +139,7 @@ public static class Utility
         }
         try
         {
-            float value = float.Parse(_node[_key].InnerText);
+            float value = float.Parse(_node[_key].InnerText, System.Globalization.CultureInfo.InvariantCulture);
             return value;
         }
         catch (System.Exception)
@@ -371,7 +371,7 @@ public static class Utility
         byte[] bytes = Load(_path);
         if (_path == null || bytes == null)
             return null;
-        string s = Encoding.Default.GetString(bytes);
+        string s = Encoding.UTF8.GetString(bytes);
         return s;
     }
     static string loadStringFromPref(string _key)
@@ -498,7 +498,7 @@ public static class Utility
     {
         for (int i = 0; i < list.Count; i++)
         {
-            int randomIndex = UnityEngine.Random.Range(0, list.Count);
+            int randomIndex = UnityEngine.Random.Range(i, list.Count);
             T item = list[i];
             list[i] = list[randomIndex];
             list[randomIndex] = item;
