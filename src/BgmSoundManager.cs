@@ -53,12 +53,12 @@ public class BgmSoundManager : MonoBehaviour {
 		if(_clip == null)
 			return false;
 		
-		AudioSource clipSource = NGUITools.PlaySound(_clip, _volume, 1);
+		AudioSource clipSource = _loop ? this.GetComponent<AudioSource>() : NGUITools.PlaySound(_clip, _volume, 1);
 		
-		if(clipSource != null && _loop)
+		if(_loop)
 		{
-				if(clipSource.clip != _clip)
-					clipSource = clipSource.gameObject.AddComponent<AudioSource>();
+				if(clipSource == null)
+					clipSource = this.gameObject.AddComponent<AudioSource>();
 				
 				clipSource.clip = _clip;
 				clipSource.loop = _loop;
@@ -154,7 +154,7 @@ public class BgmSoundManager : MonoBehaviour {
 						this.currentBGMAudioSource.Play();
 				}
 				else {
-					this.currentBGMAudioSource.Play();
+					this.PlayBGMWithType(ebgm);
 				}
 			}
 		}
