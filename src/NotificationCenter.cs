@@ -323,16 +323,17 @@ public class NotificationCenter : SceneSingleton<NotificationCenter>
 
 		if (!string.IsNullOrEmpty(notification.message) && this.messageObservings.ContainsKey(notification.message))
 		{
-			List<Observing> observings = this.messageObservings[notification.message];
+			List<Observing> observings = new List<Observing>(this.messageObservings[notification.message]);
 			for (int i = 0; i < observings.Count; ++i)
 			{
 				Observing observing = observings[i];
-				observing.observer(notification);
+				if (observing.Observe(notification.message, notification.sender))
+					observing.observer(notification);
 			}
 		}
 		else if (notification.sender != null && this.senderObservings.ContainsKey(notification.sender))
 		{
-			List<Observing> observings = this.senderObservings[notification.sender];
+			List<Observing> observings = new List<Observing>(this.senderObservings[notification.sender]);
 			for (int i = 0; i < observings.Count; ++i)
 			{
 				Observing observing = observings[i];

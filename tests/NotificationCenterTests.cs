@@ -63,4 +63,23 @@ public class NotificationCenterTests
         Assert.Null(notification.message);
         Assert.Same(notification, Pool<Notification>.Instantiate());
     }
+
+    [Fact]
+    public void AnObserverOfOneSenderHearsOnlyItAndOneThatLeavesInItsHandlerSkipsNoOther()
+    {
+        Fresh.Start();
+        NotificationCenter center = SceneSingleton<NotificationCenter>.Instance;
+        GameObject mine = new GameObject("mine"), other = new GameObject("other");
+        List<string> calls = new List<string>();
+        center.AddObserver(n => calls.Add("mine from " + n.sender.name), "ping", mine);
+        NotificationCenter.Observer once = null;
+        once = n => { calls.Add("once"); center.RemoveObserver(once); };
+        center.AddObserver(once, "ping");
+        center.AddObserver(n => calls.Add("any"), "ping");
+
+        center.SendNotification(Notification.Instantiate("ping", other));
+        center.SendNotification(Notification.Instantiate("ping", mine));
+
+        Assert.Equal(new[] { "once", "any", "mine from mine", "any" }, calls);
+    }
 }
