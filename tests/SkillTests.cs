@@ -64,6 +64,11 @@ public class SkillTests
         Assert.Equal(50, CoinManager.Instance.Coin);
         ExampleGame.Command("wait 2.1");
         Assert.NotNull(ExampleGame.FindButton("TowerDamageButton"));
+
+        button.SetSkillData(Singleton<GameDataManager>.Instance.GetSkillData(ESkillType.Skill_TowerDamage, 1), null);
+        Assert.Null(ExampleGame.FindButton("TowerDamageButton"));
+        button.OnUseSkillButtonClicked();
+        Assert.Equal(50, CoinManager.Instance.Coin);
     }
 
     [Fact]

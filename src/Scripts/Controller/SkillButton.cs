@@ -36,6 +36,7 @@ public class SkillButton : MonoBehaviour
   {
     if (nextSkillData == null)
     {
+      this.nextSkillData = null;
       priceLabel.text = string.Format("NO DATA");
     }
     else
