@@ -61,7 +61,7 @@ public class AdsAdMob : MonoBehaviour, IAdsPlatform
 		rewardBasedVideoAd.OnAdLeavingApplication += this.HandleOnAdLeavingApplication;
 		rewardBasedVideoAd.OnAdClosed += this.HandleOnAdClosed;
 		
-		for(int i=0; i<zoneAdsTypes.Length;i ++)
+		for(int i=0; zoneAdsTypes != null && i<zoneAdsTypes.Length;i ++)
 		{
 			AdZoneIdType adType = zoneAdsTypes[i];
 			if(adType.adType == EAdsType.Interstitial)

@@ -184,6 +184,20 @@ public class MissionTests : IDisposable
     }
 
     [Fact]
+    public void ThePanelClosedWhileItSlidesInStaysClosedAndTheGameRuns()
+    {
+        Launch(Fresh.Folder());
+        ExampleGame.Command("click MissionOkButton");
+        Vector3 closed = MissionUIManager.Instance.currentMissionUI.transform.localPosition;
+        ExampleGame.Click("MissionButton");
+        ExampleGame.Frames(3);
+        ExampleGame.Click("MissionOkButton");
+        ExampleGame.Frames(60);
+        Assert.Equal(closed, MissionUIManager.Instance.currentMissionUI.transform.localPosition);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
     public void NothingCountsDuringTheTutorial()
     {
         ExampleGame.Start(Fresh.Folder(), true);

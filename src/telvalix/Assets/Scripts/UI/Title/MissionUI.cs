@@ -75,6 +75,7 @@ public class CurrentMissionUI : TransformBehaviour
         PopupManager.Instance.ClosedPopup(gameObject);
         dimmedObject.SetActive(false);
 
+        StopCoroutine(nameof(AppearAnimationCoroutine));
         Func<IEnumerator> Del = DisappearAnimationCoroutine;
         StopCoroutine(Del.Method.Name);
         StartCoroutine(Del.Method.Name);
