@@ -160,7 +160,8 @@ public class ItemManager : SceneSingleton<ItemManager> {
         }
 
         this.UpdateItemCount();
-        this.SaveItemInventory();
+        if (saveFile)
+            this.SaveItemInventory();
     }
 
     //======================================================

@@ -130,7 +130,7 @@ public class TutorialUI : MonoBehaviour
 		float duration = 0.0f;
 		while(duration <= appearTime)
 		{
-			float alpha = Mathf.Lerp(1.0f, 0.0f, duration);
+			float alpha = Mathf.Lerp(1.0f, 0.0f, duration / appearTime);
 			widget.alpha = alpha;
 			
 			duration += Time.deltaTime;

@@ -35,12 +35,12 @@ public class TutorialRewardItem : MonoBehaviour
 		else if(itemType == EItemType.Item_Cleaner)
 		{
 			itemNameLabel.text = Localization.Get("item_cleaner_title", true);
-			itemIconSprite.spriteName = "2048_ui_icon_item02_01";
+			itemIconSprite.spriteName = "2048_ui_icon_item03_01";
 		}
 		else if(itemType == EItemType.Item_Vaccine)
 		{
 			itemNameLabel.text = Localization.Get("item_vaccine_title", true);
-			itemIconSprite.spriteName = "2048_ui_icon_item03_01";
+			itemIconSprite.spriteName = "2048_ui_icon_item04_01";
 		}
 
 		// 개수는

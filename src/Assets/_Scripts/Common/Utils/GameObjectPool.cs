@@ -125,5 +125,6 @@ public class GameObjectPool
             }
         }
         _Pools.Clear();
+        ComponentDict.Clear();
     }
 }

@@ -142,7 +142,7 @@ public class OptionPopup : MonoBehaviour {
 	private void OnApplicationPause (bool paused)
 	{
 		// 어떻게 하던간에 한번 호출이 됨으로.. 해당 값만 체크하자.
-		mIsAppLeft = paused;
+		if (paused) mIsAppLeft = true;
 	}
 
 	private IEnumerator OpenFacebookCoroutine()
