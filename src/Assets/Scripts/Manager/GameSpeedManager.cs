@@ -61,6 +61,7 @@ public class GameSpeedManager : SceneSingleton<GameSpeedManager>
 	public void Resume()
 	{
 		Time.timeScale = this.prevTimeScale;
+		currentTimeScale =  Time.timeScale;
 		this.UpdateSpeedUI();
 	}
 	
