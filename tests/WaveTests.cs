@@ -44,6 +44,23 @@ public class WaveTests
     }
 
     [Fact]
+    public void TheWaveButtonComesBackWhenItsUiWasHiddenAsItsCoolTimeRanOrBegan()
+    {
+        NewGame();
+        ExampleGame.Click("WaveButton");
+        UIControlManager.Instance.HideZombieWaveUI();
+        ExampleGame.Frames(1);
+        UIControlManager.Instance.ShowZombieWaveUI();
+        ExampleGame.Command("wait 20");
+        Assert.NotNull(ExampleGame.FindButton("WaveButton"));
+        UIControlManager.Instance.HideZombieWaveUI();
+        GameManager.Instance.OnZombieWaveButtonClicked();
+        UIControlManager.Instance.ShowZombieWaveUI();
+        ExampleGame.Command("wait 20");
+        Assert.NotNull(ExampleGame.FindButton("WaveButton"));
+    }
+
+    [Fact]
     public void ATowerShootsWithinItsRangeTimesThePassiveRangeAndTheRangeSkill()
     {
         NewGame((1, 2, 16), (2, 1, 16));

@@ -27,6 +27,13 @@ public class ZombieWaveButton : MonoBehaviour
 	{
 		
 	}
+	void OnEnable()
+	{
+		if(isCoolTime)
+		{
+			StartCoroutine(new System.Func<IEnumerator>(CreateCoolTimeAnimationCoroutine).Method.Name);
+		}
+	}
 	// Update is called once per frame
 	void Update () 
 	{
