@@ -61,6 +61,18 @@ public class WaveTests
     }
 
     [Fact]
+    public void AWayThatIsDestroyedLeavesTheOtherWaysToTheirZombies()
+    {
+        NewGame();
+        Object.Destroy(MoveWay.Get("Way2").gameObject);
+        ExampleGame.Frames(1);
+        Assert.Null(MoveWay.Get("Way2"));
+        Assert.Equal(5, MoveWay.GetAllPoints().Count);
+        ExampleGame.Command("click WaveButton");
+        Assert.Contains("zombies on the road: Walker 4/4 hp", ExampleGame.Screen());
+    }
+
+    [Fact]
     public void ATowerShootsWithinItsRangeTimesThePassiveRangeAndTheRangeSkill()
     {
         NewGame((1, 2, 16), (2, 1, 16));

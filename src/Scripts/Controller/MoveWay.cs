@@ -34,7 +34,8 @@ public class MoveWay : MonoBehaviour
     
     void OnDestroy()
     {
-        moveWayDict = null;
+        if (Get(this.name) == this)
+            moveWayDict.Remove(this.name);
     }
 
     public static List<GameObject> GetAllPoints()
