@@ -62,6 +62,20 @@ public class CageTests
     }
 
     [Fact]
+    public void ACagedZombiesLabelStopsListeningWhenItGoesBackToItsPool()
+    {
+        NewGame();
+        Lay(0, 0, 2);
+        var observings = (System.Collections.IDictionary)typeof(NotificationCenter).GetField("messageObservings", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(NotificationCenter.Instance);
+        for (int i = 0; i < 3; i++)
+        {
+            CageOne();
+            Move();
+        }
+        Assert.Equal((0, 0), (Caged, ((System.Collections.IList)observings[Message.GameManager_GameOver]).Count));
+    }
+
+    [Fact]
     public void NoZombieIsThrownWhenTheMoveLeavesNoEmptyTile()
     {
         NewGame();
@@ -110,6 +124,7 @@ public class CageTests
         Assert.True(GameManager.Instance.endingCinema.gameObject.activeSelf);
         for (int i = 0; i < 60 && Label("ResultTitle") == null; i++) ExampleGame.Frames(30);
         Assert.Equal("GAME OVER", Label("ResultTitle"));
+        Assert.Null(Label("CagedZombieValue"));
         Assert.Equal(new[] { "40", "0", "0" }, new[] { Label("ResultScore"), Label("ResultTurns"), Label("ResultKills") });
         Assert.EndsWith("s", Label("ResultTime"));
         Assert.False(File.Exists(archive));

@@ -24,7 +24,7 @@ public class UIZombieValue : MonoBehaviour
 		}
 		destroy = false;
 	}
-	void OnDiable()
+	void OnDisable()
 	{
 		zombie = null;
 		StopAllCoroutines();
