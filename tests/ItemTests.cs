@@ -125,7 +125,7 @@ public class ItemTests
     }
 
     [Fact]
-    public void AZombieCarryingAHammerDropsItOnTheButton()
+    public void AZombieCarryingAHammerDropsItOnTheButtonAndItsIconGoesEvenWithNoButton()
     {
         Launch(Fresh.Folder(), null);
         Lay();
@@ -138,5 +138,12 @@ public class ItemTests
         ExampleGame.Command("wait 3");
         Assert.Equal("1", ExampleGame.Label("HammerCount"));
         Assert.NotNull(ExampleGame.FindButton("HammerButton"));
+        ItemManager.Instance.itemButtonList.RemoveAll(b => b.ItemType == EItemType.Item_Hammer);
+        ZombieManager.Instance.CreateZombie(3);
+        ExampleGame.Frames(1);
+        brute = ZombieManager.Instance.ZombiesOnWaveList.Last();
+        brute.MakeDamage(brute.HP, false);
+        ExampleGame.Command("wait 3");
+        Assert.Null(Object.FindObjectOfType<UIZombieItem>());
     }
 }

@@ -105,7 +105,10 @@ public class UIZombieItem : MonoBehaviour
 		
 		
 		if(targetObj == null)
+		{
+			GameObjectPool.Destroy(gameObject);
 			yield break;
+		}
 		
 		TransformBehaviour tb = TransformBehaviour.GetTransformBehaviour(gameObject);
 		tb.PlayAnimation<Vector3>(tb.moveLocalFunc, new TransformData<Vector3>(tb.transform.localPosition, tb.transform.localPosition + Vector3.up * 50.0f, 0.5f, TransformMethod.EaseOut));
