@@ -58,6 +58,10 @@ public class CameraEffectController : SceneSingleton<CameraEffectController> {
         TransformBehaviour tb = TransformBehaviour.GetTransformBehaviour(cameraMove);
         tb.StopAllCoroutines();
         StopAllCoroutines();
+        if (Time.timeScale == 0.1f)
+        {
+            Time.timeScale = originTimeScale;
+        }
 
         cameraFollowTargetList.Clear();
         screenShotMode = false;
