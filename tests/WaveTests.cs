@@ -73,6 +73,31 @@ public class WaveTests
     }
 
     [Fact]
+    public void ATruckMovesInAlongItsWayThoughAnEarlierTruckWasDestroyed()
+    {
+        NewGame();
+        ZombieTruck Truck()
+        {
+            var truck = new GameObject("ZombieTruck").AddComponent<ZombieTruck>();
+            (truck.animator, truck.particles) = (truck.gameObject.AddComponent<Animator>(), new List<ParticleSystem>());
+            return truck;
+        }
+        Object.Destroy(Truck().gameObject);
+        ExampleGame.Frames(1);
+        foreach (string name in new[] { "TruckMoveIn", "TruckMoveBack" })
+        {
+            var way = new GameObject(name);
+            new GameObject("Start").transform.parent = way.transform;
+            new GameObject("End").transform.parent = way.transform;
+            way.transform.GetChild(1).position = new Vector3(2, 0, 0);
+            way.AddComponent<MoveWay>();
+        }
+        ZombieTruck second = Truck();
+        ExampleGame.Command("wait 3");
+        Assert.Equal(new Vector3(2, 0, 0), second.transform.position);
+    }
+
+    [Fact]
     public void ATowerShootsWithinItsRangeTimesThePassiveRangeAndTheRangeSkill()
     {
         NewGame((1, 2, 16), (2, 1, 16));

@@ -46,6 +46,7 @@ public class ZombieTruck : MonoBehaviour
 	
 	void OnDestroy () 
 	{
+		zombieTruckList.Remove(this);
 		if(SceneSingleton<NotificationCenter>.Instance != null)
 		{
 			NotificationCenter notificationCenter = SceneSingleton<NotificationCenter>.Instance;
