@@ -233,7 +233,7 @@ public class ScreenShotCameraController : MonoBehaviour
     slideVelocity.x -= fraction * dTime * prevDirection.x;
     slideVelocity.y -= fraction * dTime * prevDirection.y;
 
-    if (slideVelocity.x * prevDirection.x < 1.0f || slideVelocity.y * prevDirection.y < 1.0f)
+    if ((prevDirection.x != 0 && slideVelocity.x * prevDirection.x < 1.0f) || (prevDirection.y != 0 && slideVelocity.y * prevDirection.y < 1.0f))
     {
       slideVelocity = Vector3.zero;
       dStatus = EDragStatus.Stopped;
