@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class UITargetFolloer : MonoBehaviour 
+public class UITargetFollower : MonoBehaviour 
 {
 	public GameObject target;
 	public new Camera camera;
