@@ -27,7 +27,7 @@ public class UIZombieHealth : MonoBehaviour
 	{
 	}
 
-	void OnDiable()
+	void OnDisable()
 	{
 		zombie = null;
 		StopAllCoroutines();

@@ -95,7 +95,7 @@ public class GameManager : SceneSingleton<GameManager>
 	{
 	}
 
-	void OnDestory()
+	void OnDestroy()
 	{
 		SceneSingleton<UserInputController>.Instance.eventDeleage -= OnUserInputEvent;
 	}
