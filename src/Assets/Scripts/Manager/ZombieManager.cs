@@ -459,7 +459,7 @@ public class ZombieManager : SceneSingleton<ZombieManager>
 			Zombie zombie = GameObjectPool.Instantiate<Zombie> (zombiePrefabSampleDict [zombieData.PrefabName]);
 			zombie.transform.parent = this.zombieLayoutParent.transform;
 			zombie.transform.localScale = Vector3.one;
-			zombie.transform.localPosition = this.cage.transform.position;
+			zombie.transform.localPosition = this.cage.transform.localPosition;
 			zombie.transform.forward = Vector3.forward;
 			zombie.SetZombieData (zombieData);
 			

@@ -135,7 +135,7 @@ public class Bullet : TransformBehaviour
 	{
 		// ܰ
 		var criticalProb = PassiveData.CRITICAL_CHANCE;
-		var prob = Random.Range(1f, 100f);
+		var prob = Random.Range(0f, 100f);
 
 		// Ȯ Ȯ 
 		var result = false;

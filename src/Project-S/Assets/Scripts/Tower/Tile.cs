@@ -106,6 +106,7 @@ public class Tile : MonoBehaviour
         if (lineRenderer == null)
         {
             lineRenderer = this.gameObject.AddComponent<LineRenderer>();
+            lineRenderer.material = new Material(Shader.Find("Particles/Additive"));
         }
 
         if (currentBlock == null)
@@ -118,8 +119,6 @@ public class Tile : MonoBehaviour
 
         float theta_scale = 0.1f;           //Set lower to add more points
         float size = ((2.0f * Mathf.PI) / theta_scale); //Total number of points in circle.
-
-        lineRenderer.material = new Material(Shader.Find("Particles/Additive"));
 
 
         Color startColor = new Color(1, 1, 1, 0.3f);

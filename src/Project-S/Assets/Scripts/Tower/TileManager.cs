@@ -647,14 +647,14 @@ public class TileManager : SceneSingleton<TileManager>
                 else
                 {
                     Block block = BlockManager.Instance.CreateBlock(blockValue);
-                    maxBlockValue = Mathf.Max(maxBlockValue, block.Value);
-
-                    MissionManager.Instance.AddPassiveConditionKey("build_tower", block.Value + "");
                     if (block == null)
                     {
                         Debug.LogError("Fail to create block");
                         return;
                     }
+                    maxBlockValue = Mathf.Max(maxBlockValue, block.Value);
+
+                    MissionManager.Instance.AddPassiveConditionKey("build_tower", block.Value + "");
                     block.transform.localPosition = tile.transform.localPosition;
                     tile.SetBlock(block);
                 }
