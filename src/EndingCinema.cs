@@ -41,6 +41,7 @@ public class EndingCinema : MonoBehaviour
             handSprite.gameObject.SetActive(false);
         }
         StopAllCoroutines();
+        Time.timeScale = 1f;
     }
 
     public void SetShareMode(bool shareMode) {

@@ -24,6 +24,10 @@ public class ZombieWaveCanvas : MonoBehaviour
 		waveWaringSprite.alpha = 0.0f;
 		doingWaveWarning = false;
 	}
+	void OnDisable()
+	{
+		alert = false;
+	}
 	public void Set(ZombieWaveData data, int waveIndex, int total, int cur)
 	{
 		//웨이브 드는 경우
