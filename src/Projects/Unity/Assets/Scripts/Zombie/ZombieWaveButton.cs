@@ -31,7 +31,7 @@ public class ZombieWaveButton : MonoBehaviour
 	{
 		if(isCoolTime)
 		{
-			StartCoroutine(new System.Func<IEnumerator>(CreateCoolTimeAnimationCoroutine).Method.Name);
+			StartCoolTimeTimer(coolTime);
 		}
 	}
 	// Update is called once per frame
