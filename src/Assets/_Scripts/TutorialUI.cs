@@ -93,9 +93,9 @@ public class TutorialUI : MonoBehaviour
 			narratorSprite.spriteName = "Billy_H4";
 			itemIconBgSprite.gameObject.SetActive(true);
 
-			System.Func<IEnumerator> coroutine1 = AlertEffectCoroutine;
-			StopCoroutine(coroutine1.Method.Name);
-			StartCoroutine(coroutine1.Method.Name);
+			System.Func<IEnumerator> alertCoroutine = AlertEffectCoroutine;
+			StopCoroutine(alertCoroutine.Method.Name);
+			StartCoroutine(alertCoroutine.Method.Name);
 		}
 		else
 		{

@@ -39,9 +39,7 @@ public class UIDamageEffectPanel : SceneSingleton<UIDamageEffectPanel>
 
 	public Vector3 GetUICameraPosition(GameObject go)
 	{
-		Vector3 viewPortPoint = camera.WorldToViewportPoint(go.transform.position);
-
-		Vector3 vp = viewPortPoint;
+		Vector3 vp = camera.WorldToViewportPoint(go.transform.position);
 		vp.x *= width;
 		vp.y *= height;
 
@@ -89,7 +87,7 @@ public class UIDamageEffectPanel : SceneSingleton<UIDamageEffectPanel>
 
 	void CriticalDamageEffect(float damage, GameObject target)
 	{
-		UILabel instance = GameObjectPool.Instantiate<UILabel>(criticalDamageLabelPrefab.gameObject) as UILabel;
+		UILabel instance = GameObjectPool.Instantiate<UILabel>(criticalDamageLabelPrefab.gameObject);
 		instance.text = damage.ToString();
 		instance.transform.parent = transform;
 		instance.transform.localPosition = GetUICameraPosition(target.gameObject);
@@ -109,7 +107,7 @@ public class UIDamageEffectPanel : SceneSingleton<UIDamageEffectPanel>
 	}
 	void NormalDamageEffect(float damage, GameObject target)
 	{
-		UILabel instance = GameObjectPool.Instantiate<UILabel>(normalDamageLabelPrefab.gameObject) as UILabel;
+		UILabel instance = GameObjectPool.Instantiate<UILabel>(normalDamageLabelPrefab.gameObject);
 		instance.text = damage.ToString();
 		instance.transform.parent = transform;
 		instance.transform.localPosition = GetUICameraPosition(target.gameObject);
@@ -126,7 +124,7 @@ public class UIDamageEffectPanel : SceneSingleton<UIDamageEffectPanel>
 	}
 	public void PerfectEffect(GameObject target)
 	{
-		UILabel instance = GameObjectPool.Instantiate<UILabel>(perfectEffectLabelPrefab.gameObject) as UILabel;
+		UILabel instance = GameObjectPool.Instantiate<UILabel>(perfectEffectLabelPrefab.gameObject);
 		instance.transform.parent = transform;
 		instance.transform.localPosition = GetUICameraPosition(target.gameObject);
 		instance.transform.localScale = Vector3.one;
@@ -137,7 +135,7 @@ public class UIDamageEffectPanel : SceneSingleton<UIDamageEffectPanel>
 	}
 	public void BlockValueEffect(Block block)
 	{
-		UILabel instance = GameObjectPool.Instantiate<UILabel>(blockValueEffectLabelPrefab.gameObject) as UILabel;
+		UILabel instance = GameObjectPool.Instantiate<UILabel>(blockValueEffectLabelPrefab.gameObject);
 		instance.text = block.Value.ToString();
 		instance.transform.parent = transform;
 		instance.transform.localPosition = GetUICameraPosition(block.gameObject);

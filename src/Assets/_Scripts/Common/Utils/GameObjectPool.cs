@@ -93,7 +93,7 @@ public class GameObjectPool
         if(comp == null)
         {
             Debug.LogError("is not contain Componet : " + typeof(T));
-            return null as T;
+            return null;
         }
         return comp;
     }

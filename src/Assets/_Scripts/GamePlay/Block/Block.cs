@@ -134,7 +134,7 @@ public class Block : TransformBehaviour, ITowerAnimationEvent
         AttackSpeedUpEffect(false);
         DestoryTowerSleepEffect();
 
-        System.Func<IEnumerator, object> zombieMergeEffectCoroutine = ZombieMergeEffectCoroutine;
+        System.Func<object, IEnumerator> zombieMergeEffectCoroutine = ZombieMergeEffectCoroutine;
         StopCoroutine(zombieMergeEffectCoroutine.Method.Name);
         StopAllCoroutines();
         coord = defaultCoord;
@@ -185,7 +185,7 @@ public class Block : TransformBehaviour, ITowerAnimationEvent
     #region Merge
     public void CreateZombieMergeEffect(int towerValue)
     {
-        System.Func<IEnumerator, object> zombieMergeEffectCoroutine = ZombieMergeEffectCoroutine;
+        System.Func<object, IEnumerator> zombieMergeEffectCoroutine = ZombieMergeEffectCoroutine;
         StopCoroutine(zombieMergeEffectCoroutine.Method.Name);
         StartCoroutine(zombieMergeEffectCoroutine.Method.Name, towerValue);
     }
@@ -279,7 +279,7 @@ public class Block : TransformBehaviour, ITowerAnimationEvent
                 StopCoroutine(watchModeFunc.Method.Name);
                 StopCoroutine(lookForwardFunc.Method.Name);
 
-                System.Func<IEnumerable, object> moveAttackerFunc = MoveAttackerCoroutine;
+                System.Func<object, IEnumerator> moveAttackerFunc = MoveAttackerCoroutine;
 
                 StartCoroutine(moveAttackerFunc.Method.Name, newRangePos);
                 StartCoroutine(watchModeFunc.Method.Name);
@@ -440,7 +440,7 @@ public class Block : TransformBehaviour, ITowerAnimationEvent
 
     public void SetCoord(Vector2 coord)
     {
-        Vector3 oldCoord = this.coord;
+        Vector2 oldCoord = this.coord;
 
         this.coord = coord;
 
