@@ -190,8 +190,7 @@ public class GameManager : SceneSingleton<GameManager>
 				waveIndex = archiveData.waveIndex;
 				goldZombieWaveIndex = archiveData.goldZombieWaveIndex;
 				int lastWaveIndex = Singleton<GameDataManager>.Instance.GetAllZombieWaveDataList().Count - 1;
-				ZombieWaveData curZombieWaveData = Singleton<GameDataManager>.Instance.GetZombieWaveData(Math.Min(waveIndex, lastWaveIndex));
-				this.curZombieWaveData = curZombieWaveData;
+				this.curZombieWaveData = Singleton<GameDataManager>.Instance.GetZombieWaveData(Math.Min(waveIndex, lastWaveIndex));
 				
 				if(curZombieWaveData.Times > 0)
 				{
@@ -248,8 +247,7 @@ public class GameManager : SceneSingleton<GameManager>
 			}
 			else
 			{
-				ZombieWaveData curZombieWaveData = Singleton<GameDataManager>.Instance.GetZombieWaveData(waveIndex);
-				this.curZombieWaveData = curZombieWaveData;
+				this.curZombieWaveData = Singleton<GameDataManager>.Instance.GetZombieWaveData(waveIndex);
 
 				if(curZombieWaveData.Times > 0)
 				{ 
@@ -337,7 +335,7 @@ public class GameManager : SceneSingleton<GameManager>
 
 	public bool MakeBlockOnTile(int row, int col, int value)
 	{
-		Tile targetTile = TileManager.Instance.GetTile(new Vector2((float)row, (float)col));
+		Tile targetTile = TileManager.Instance.GetTile(new Vector2(row, col));
 		if(targetTile == null)
 		{ 
 			Debug.Log("Not Exist that Tile!!");
@@ -449,7 +447,7 @@ public class GameManager : SceneSingleton<GameManager>
 
 	public int MakeZombieBlockForTutorial(int row, int col)
 	{
-		Tile targetTile = TileManager.Instance.GetTile(new Vector2((float)row, (float)col));
+		Tile targetTile = TileManager.Instance.GetTile(new Vector2(row, col));
 
 		Zombie zombie = ZombieManager.Instance.GetZombieInCageForTutorial();
 		if(zombie == null)
@@ -718,7 +716,7 @@ public class GameManager : SceneSingleton<GameManager>
 	public void ShowTowerContinueAdsAlertPopup()
 	{
 		int maxValue = ScoreManager.Instance.GetMaxTowerScore();
-		int rewardBlockValue = (int)(maxValue/2);
+		int rewardBlockValue = maxValue/2;
 		
 		rewardWaveIndex = 0;
 		SceneSingleton<EventTrackingManager>.Instance.EventRewardAdPopup(1);
@@ -1097,10 +1095,10 @@ public class GameManager : SceneSingleton<GameManager>
 				RaycastHit hit;
 				if (Physics.Raycast(ray, out hit, 1000f))
 				{
-					RewardAdsObject obj = hit.transform.gameObject.GetComponent<RewardAdsObject>();
-					if (obj != null)
+					RewardAdsObject rewardAdsObject = hit.transform.gameObject.GetComponent<RewardAdsObject>();
+					if (rewardAdsObject != null)
 					{
-						Debug.Log("Hit RewardAdsObject !!-> " + obj);
+						Debug.Log("Hit RewardAdsObject !!-> " + rewardAdsObject);
 						
 						ShowRewardAdsAlertPopup();
 					}
@@ -1453,13 +1451,12 @@ public class GameManager : SceneSingleton<GameManager>
 			{
 				adStartGame = true;
 				int maxValue = ScoreManager.Instance.GetMaxTowerScore();
-				int rewardBlockValue = (int)(maxValue/2);
+				int rewardBlockValue = maxValue/2;
 				
 				this.MakeRewardBlockOnEmptyTile(rewardBlockValue);
 
 				waveIndex = rewardWaveIndex;
-				ZombieWaveData zombieWaveData = Singleton<GameDataManager>.Instance.GetZombieWaveData(waveIndex);
-				curZombieWaveData = zombieWaveData;
+				curZombieWaveData = Singleton<GameDataManager>.Instance.GetZombieWaveData(waveIndex);
 				
 				if(curZombieWaveData.Times > 0)
 				{

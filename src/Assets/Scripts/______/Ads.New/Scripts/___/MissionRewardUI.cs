@@ -33,7 +33,6 @@ public class MissionRewardUI : MonoBehaviour {
 		
 		PassiveData lastPassiveData = SceneSingleton<MissionManager>.Instance.GetLastPassiveData(missionData.RewardKey);
 		PassiveData passiveData = SceneSingleton<MissionManager>.Instance.GetPassiveData(missionData.RewardKey);
-		string titleStr = string.Empty;
 		string descriptionStr = string.Empty;
 		string iconName = string.Empty;
 		descriptionStr = Localization.Get(missionData.RewardDescription);

@@ -39,7 +39,7 @@ public class TotalMissionProgressObject : MonoBehaviour {
 		
 		if( missionDataList == null || missionClearHashSet == null ) return;
 		float percent = missionClearHashSet.Count/(float)missionDataList.Count;
-		string str = string.Format( "{0}/{1}", missionClearHashSet.Count, (float)missionDataList.Count );
+		string str = string.Format( "{0}/{1}", missionClearHashSet.Count, missionDataList.Count );
 		progressBar.value = percent;
 		progressLabel.text = str;
 	}
