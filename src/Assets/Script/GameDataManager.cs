@@ -232,7 +232,7 @@ public class GameDataManager : Singleton<GameDataManager>
 				{
 					SkillData firstSkillData = towerDamageSkillDataDict[1];
 					int levelPrice = firstSkillData.Price * level;
-					float levelValue = firstSkillData.Value * (float)level;
+					float levelValue = firstSkillData.Value * level;
 					
 					SkillData newSkillData = new SkillData(level, levelPrice, levelValue);
 					return newSkillData;

@@ -237,8 +237,7 @@ public class GameOverPopup : MonoBehaviour {
 
         yield return new WaitForEndOfFrame();
 
-        string localScreenShotFileName = SceneSingleton<NativeShareManager>.Instance.MakeScreenshot();
-        this.lastScreenShotFileName = localScreenShotFileName;
+        this.lastScreenShotFileName = SceneSingleton<NativeShareManager>.Instance.MakeScreenshot();
        
 
         TransformBehaviour tb = TransformBehaviour.GetTransformBehaviour(this.whiteSprite.gameObject);

@@ -176,9 +176,9 @@ public class PopupManager : SceneSingleton<PopupManager>
 		
 		if (popupDialog != null)
 		{
-			CollectionPopup collectioPopupn = popupDialog.GetComponent<CollectionPopup>();
+			CollectionPopup collectionPopup = popupDialog.GetComponent<CollectionPopup>();
 			
-			if (collectioPopupn != null)
+			if (collectionPopup != null)
 			{
 			}
 		}

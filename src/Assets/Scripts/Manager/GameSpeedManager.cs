@@ -26,12 +26,12 @@ public class GameSpeedManager : SceneSingleton<GameSpeedManager>
 	public void OnPlaySpeedButtonClicked()
 	{
 		GameSceneSound.Instance.PlaySound(EGameSceneSound.ButtonClick);
-		float v = Time.timeScale;
-		if(v == 1)
+		float timeScale = Time.timeScale;
+		if(timeScale == 1)
 			Time.timeScale = 2;
-		else if(v == 2)
+		else if(timeScale == 2)
 			Time.timeScale = 3;
-		else if(v == 3)
+		else if(timeScale == 3)
 			Time.timeScale = 1;
 		currentTimeScale = Time.timeScale;
 		SceneSingleton<EventTrackingManager>.Instance.EventFastButton((int)this.currentTimeScale);

@@ -111,10 +111,10 @@ public class SkillManager : SceneSingleton<SkillManager> {
 	{
 		if (targetSkillType == ESkillType.Skill_All)
 		{
-			foreach (var key in this.skillStatusDict)
+			foreach (var pair in this.skillStatusDict)
 			{
-				ESkillType type = key.Key;
-				int level = key.Value;
+				ESkillType type = pair.Key;
+				int level = pair.Value;
 				
 				SkillData skillData = Singleton<GameDataManager>.Instance.GetSkillData(type, level);
 				SkillData nextSkillData = Singleton<GameDataManager>.Instance.GetSkillData(type, level + 1);

@@ -73,16 +73,16 @@ public class Bullet : TransformBehaviour
 		else
 		{
 			var zombieList = SceneSingleton<ZombieManager>.Instance.ZombiesOnWaveList;
-			foreach( var zombieInfo in zombieList )
+			foreach( var zombie in zombieList )
 			{
-				var distance = Vector3.Distance( transform.position, zombieInfo.transform.position );
-				if ( zombieInfo == shotData.target )
+				var distance = Vector3.Distance( transform.position, zombie.transform.position );
+				if ( zombie == shotData.target )
 				{
-					MakeDamage(zombieInfo, isCritical );
+					MakeDamage(zombie, isCritical );
 				}
 				else if ( distance <= shotData.towerData.SplahRange )
 				{
-					MakeDamage(zombieInfo, false);
+					MakeDamage(zombie, false);
 				}
 			}
 		}

@@ -276,12 +276,12 @@ public static class Utility
     }
     public static bool SaveDataToJSON(string path, object obj)
     {
-        string callbackString = Json.Serialize(obj);
-        if (callbackString == null)
+        string jsonData = Json.Serialize(obj);
+        if (jsonData == null)
         {
             return false;
         }
-        saveString(path, callbackString);
+        saveString(path, jsonData);
         return true;
     }
     // combined value converter 

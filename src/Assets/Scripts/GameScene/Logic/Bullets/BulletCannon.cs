@@ -43,13 +43,13 @@ public class BulletCannon : Bullet
             accumTime += Time.deltaTime;
 
             float t = accumTime / maxTime;
-            float tt = curve.Evaluate(t);
+            float curveT = curve.Evaluate(t);
 
             targetPos = shotData.target.characterModel.transform.position;
 
             Vector3 pos = Vector3.Lerp(startPos, targetPos, t);
-            Vector3 pos1 = Vector3.LerpUnclamped(startPos, targetPos, tt);
-            pos.y = pos1.y;
+            Vector3 curvePos = Vector3.LerpUnclamped(startPos, targetPos, curveT);
+            pos.y = curvePos.y;
             transform.position = pos;
             transform.forward = targetPos - startPos;
 
