@@ -32,9 +32,9 @@ public class BgmSoundManager : MonoBehaviour {
 
 	void Awake()
 	{
-		BgmSoundManager[] obj = GameObject.FindObjectsOfType<BgmSoundManager>();
+		BgmSoundManager[] managers = GameObject.FindObjectsOfType<BgmSoundManager>();
 		
-		if( 1 < obj.Length ){
+		if( 1 < managers.Length ){
 			GameObject.Destroy( this.gameObject );
 			return;
 		}

@@ -63,23 +63,23 @@ public class AdsAdMob : MonoBehaviour, IAdsPlatform
 		
 		for(int i=0; zoneAdsTypes != null && i<zoneAdsTypes.Length;i ++)
 		{
-			AdZoneIdType adType = zoneAdsTypes[i];
-			if(adType.adType == EAdsType.Interstitial)
+			AdZoneIdType zoneIdType = zoneAdsTypes[i];
+			if(zoneIdType.adType == EAdsType.Interstitial)
 			{
-				InterstitialAd interstitialAd = new InterstitialAd(adType.zoneId);
+				InterstitialAd interstitialAd = new InterstitialAd(zoneIdType.zoneId);
 			    interstitialAd.OnAdLoaded += this.HandleOnAdLoaded;
 			    interstitialAd.OnAdFailedToLoad += this.HandleOnAdFailedToLoad;
 			    interstitialAd.OnAdOpening += this.HandleOnAdOpening;
 			    interstitialAd.OnAdClosed += this.HandleOnAdClosed;
 			    interstitialAd.OnAdLeavingApplication += this.HandleOnAdLeavingApplication;
-				interstitialAdDict.Add(adType.zoneId, interstitialAd);
+				interstitialAdDict.Add(zoneIdType.zoneId, interstitialAd);
 				
-				this.LoadInterstitialAd(adType.zoneId);
+				this.LoadInterstitialAd(zoneIdType.zoneId);
 			}
 			else
-			if(adType.adType == EAdsType.RewardedVideo)
+			if(zoneIdType.adType == EAdsType.RewardedVideo)
 			{
-				this.LoadVideoAd(adType.zoneId);
+				this.LoadVideoAd(zoneIdType.zoneId);
 			}
 		}
 	}

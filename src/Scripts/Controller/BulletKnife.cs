@@ -67,7 +67,7 @@ public class BulletKnife : Bullet
             yield return null;
         }
 
-        System.Func<System.Collections.IEnumerator, object> func = TrailCoroutine;
+        System.Func<object, System.Collections.IEnumerator> func = TrailCoroutine;
         StartCoroutine(func.Method.Name, trail.transform.position);
 
         MakeDamage();

@@ -49,15 +49,15 @@ public class BulletMissile : Bullet
             float ty1 = curveY.Evaluate(ct);
             float ty2 = curveY.Evaluate(nt);
 
-            float txy1 = curveXZ.Evaluate(ct);
-            float txy2 = curveXZ.Evaluate(nt);
+            float txz1 = curveXZ.Evaluate(ct);
+            float txz2 = curveXZ.Evaluate(nt);
 
             targetPos = shotData.target.characterModel.transform.position;
 
-            Vector3 posxz = Vector3.LerpUnclamped(startPos, targetPos, txy1);
+            Vector3 posxz = Vector3.LerpUnclamped(startPos, targetPos, txz1);
             Vector3 posy = Vector3.LerpUnclamped(startPos, targetPos, ty1);
 
-            Vector3 nPosxz = Vector3.LerpUnclamped(startPos, targetPos, txy2);
+            Vector3 nPosxz = Vector3.LerpUnclamped(startPos, targetPos, txz2);
             Vector3 nposy = Vector3.LerpUnclamped(startPos, targetPos, ty2);
 
 

@@ -75,7 +75,7 @@ public class CameraEffectController : SceneSingleton<CameraEffectController> {
 
 	public void Shake(float distance)
 	{
-		System.Func<System.Collections.IEnumerator, object> func = ShakeCoroutine;
+		System.Func<object, System.Collections.IEnumerator> func = ShakeCoroutine;
 		StopCoroutine(func.Method.Name);
 		StartCoroutine(func.Method.Name, distance);
 	}
@@ -147,8 +147,7 @@ public class CameraEffectController : SceneSingleton<CameraEffectController> {
 
     public Vector3 GetUICameraPosition(GameObject go)
     {
-        var p = camera.WorldToViewportPoint(go.transform.position);
-        var pos = p;
+        var pos = camera.WorldToViewportPoint(go.transform.position);
         pos.x = pos.x * width;
         pos.y = pos.y * height;
         pos.x = pos.x - width / 2;
@@ -160,8 +159,7 @@ public class CameraEffectController : SceneSingleton<CameraEffectController> {
 
     public Vector3 GetUICameraPositionFromWorldPoistion(Vector3 wPosition)
     {
-        var p = camera.WorldToViewportPoint(wPosition);
-        var pos = p;
+        var pos = camera.WorldToViewportPoint(wPosition);
         pos.x = pos.x * width;
         pos.y = pos.y * height;
         pos.x = pos.x - width / 2;

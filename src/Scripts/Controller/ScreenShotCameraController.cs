@@ -22,7 +22,7 @@ public class ScreenShotCameraController : MonoBehaviour
   private Vector3 touchedPosition;
   private float draggedTime;
   private Vector3 slideVelocity;
-  private float fraction;
+  private float friction;
   private Camera mainCamera;
   
   [SerializeField]
@@ -32,7 +32,7 @@ public class ScreenShotCameraController : MonoBehaviour
 
   private void Start()
   {
-    fraction = 300.0f;
+    friction = 300.0f;
     slideVelocity = Vector3.zero;
     
     mainCamera = Camera.main;
@@ -230,8 +230,8 @@ public class ScreenShotCameraController : MonoBehaviour
     var dTime = Time.unscaledDeltaTime;
     Vector3 newPosition = new Vector3(slideVelocity.x * dTime, slideVelocity.y * dTime, 0f) * -1.0f * mainCamera.orthographicSize;
     
-    slideVelocity.x -= fraction * dTime * prevDirection.x;
-    slideVelocity.y -= fraction * dTime * prevDirection.y;
+    slideVelocity.x -= friction * dTime * prevDirection.x;
+    slideVelocity.y -= friction * dTime * prevDirection.y;
 
     if ((prevDirection.x != 0 && slideVelocity.x * prevDirection.x < 1.0f) || (prevDirection.y != 0 && slideVelocity.y * prevDirection.y < 1.0f))
     {
@@ -273,8 +273,8 @@ public class ScreenShotCameraController : MonoBehaviour
 
     var dTime = Time.unscaledDeltaTime;
     
-    float x_velocity = initial_x_velocity - fraction * dTime;
-    float y_velocity = initial_y_velocity - fraction * dTime;
+    float x_velocity = initial_x_velocity - friction * dTime;
+    float y_velocity = initial_y_velocity - friction * dTime;
 
     slideVelocity.x = x_velocity;
     slideVelocity.y = y_velocity;

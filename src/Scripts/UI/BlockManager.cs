@@ -51,8 +51,8 @@ public class BlockManager : SceneSingleton<BlockManager> {
          }
       }
       for (int ii = 0; ii < blockList.Count; ++ii) {
-         Block abc = blockList[ii];
-         GameObjectPool.Destroy(abc.gameObject);
+         Block block = blockList[ii];
+         GameObjectPool.Destroy(block.gameObject);
       }
       blockList.Clear();
    }
@@ -99,11 +99,11 @@ public class BlockManager : SceneSingleton<BlockManager> {
          if (splitedName.Length < 2) {
             continue;
          }
-         int size = int.Parse(splitedName[1]);
+         int blockValue = int.Parse(splitedName[1]);
          Block blockScript = blockObjArray[ii].GetComponent<Block>();
-         blockScript.Value = size;
+         blockScript.Value = blockValue;
 
-         blockPrefabSampleDic.Add(size, blockObjArray[ii]);
+         blockPrefabSampleDic.Add(blockValue, blockObjArray[ii]);
       }
    }
 
@@ -175,23 +175,22 @@ public class BlockManager : SceneSingleton<BlockManager> {
    }
 
    public Block CreateBlock(int blockValue) {
-      int value = blockValue;
 
       if (!blockPrefabSampleDic.ContainsKey(blockValue)) {
          return null;
       }
 
-      GameObject sampleBlock = blockPrefabSampleDic[value];
+      GameObject sampleBlock = blockPrefabSampleDic[blockValue];
       Block newBlock = GameObjectPool.Instantiate<Block>(sampleBlock);
       newBlock.transform.parent = blockParent.transform;
       newBlock.transform.localScale = Vector3.one;
 
       if (blockValue > 0) {
-         if (maxBlockValue < value) {
-            maxBlockValue = value;
+         if (maxBlockValue < blockValue) {
+            maxBlockValue = blockValue;
          }
 
-         TowerData towerData = Singleton<GameDataManager>.Instance.GetTowerData(value);
+         TowerData towerData = Singleton<GameDataManager>.Instance.GetTowerData(blockValue);
          if (towerData == null) {
             GameObjectPool.Destroy(newBlock.gameObject);
             return null;
@@ -229,9 +228,9 @@ public class BlockManager : SceneSingleton<BlockManager> {
       foreach (KeyValuePair<Vector2, List<Block>> each in dicDestinationCoords) {
          Vector2 destCoord = each.Key;
          List<Block> originalBlockList = each.Value;
-         Tile originTile = SceneSingleton<TileManager>.Instance.GetTile(destCoord);
+         Tile destinationTile = SceneSingleton<TileManager>.Instance.GetTile(destCoord);
 
-         if (originTile == null) {
+         if (destinationTile == null) {
             Debug.LogError("Destination Coord is not valid!! => " + destCoord);
          }
 
@@ -250,7 +249,7 @@ public class BlockManager : SceneSingleton<BlockManager> {
             BlockMoveData bmd = new BlockMoveData();
             bmd.tower = originalBlockList[cc];
             bmd.trasformData = TransformData<Vector3>.Init(originalBlockList[cc].transform.localPosition,
-               originTile.transform.localPosition, BLOCK_MOVE_TIME, TransformMethod.EaseOut);
+               destinationTile.transform.localPosition, BLOCK_MOVE_TIME, TransformMethod.EaseOut);
             bmd.destCoord = destCoord;
 
             if (mergeDataDic.ContainsKey(destCoord)) {
@@ -368,9 +367,9 @@ public class BlockManager : SceneSingleton<BlockManager> {
             toBlock.CreateZombieMergeEffect(prevTowerValue);
          }
       } else if (blockMoveData.selfDestory == false) {
-         Tile originTile = SceneSingleton<TileManager>.Instance.GetTile(blockMoveData.destCoord);
-         blockMoveData.tower.transform.localPosition = originTile.transform.localPosition;
-         originTile.SetBlock(blockMoveData.tower);
+         Tile destinationTile = SceneSingleton<TileManager>.Instance.GetTile(blockMoveData.destCoord);
+         blockMoveData.tower.transform.localPosition = destinationTile.transform.localPosition;
+         destinationTile.SetBlock(blockMoveData.tower);
       }
 
       if (animationObjectList.Contains(blockMoveData)) {

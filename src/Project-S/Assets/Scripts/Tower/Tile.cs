@@ -134,7 +134,7 @@ public class Tile : MonoBehaviour
 
         int i = 0;
         float range = currentBlock.TowerData.AttackRange * PassiveData.ATTACK_RANGE * SkillManager.Instance.GetCurrentSkillValue(ESkillType.Skill_AttackRange);
-        for (float theta = 0.0f; theta < 2 * Mathf.PI; theta += 0.1f)
+        for (float theta = 0.0f; theta < 2 * Mathf.PI; theta += theta_scale)
         {
             float x = range * Mathf.Cos(theta);
             float y = range * Mathf.Sin(theta);

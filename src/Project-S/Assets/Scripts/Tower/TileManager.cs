@@ -211,12 +211,12 @@ public class TileManager : SceneSingleton<TileManager>
 
     public bool MoveNMergeBlock(MoveDirection direction)
     {
-        List<Tile> existTileSortedList = new List<Tile>();
+        List<Tile> existTileList = new List<Tile>();
         foreach (var tile in dicTiles.Values)
         {
             if (!tile.IsEmpty())
             {
-                existTileSortedList.Add(tile);
+                existTileList.Add(tile);
             }
         }
 
@@ -224,7 +224,7 @@ public class TileManager : SceneSingleton<TileManager>
 
         if (direction == MoveDirection.Right || direction == MoveDirection.Left)
         {
-            foreach (var item in existTileSortedList)
+            foreach (var item in existTileList)
             {
                 int index = (int)item.Coord.y;
 
@@ -242,14 +242,14 @@ public class TileManager : SceneSingleton<TileManager>
                 tempList.Add(item);
             }
 
-            foreach (List<Tile> tile in dicTilesSort.Values)
+            foreach (List<Tile> tileList in dicTilesSort.Values)
             {
-                tile.Sort(SortCol);
+                tileList.Sort(SortCol);
             }
         }
         else if (direction == MoveDirection.Bottom || direction == MoveDirection.Top)
         {
-            foreach (var item in existTileSortedList)
+            foreach (var item in existTileList)
             {
                 int index = (int)item.Coord.x;
 
@@ -268,9 +268,9 @@ public class TileManager : SceneSingleton<TileManager>
                 tempList.Add(item);
             }
 
-            foreach (List<Tile> tile in dicTilesSort.Values)
+            foreach (List<Tile> tileList in dicTilesSort.Values)
             {
-                tile.Sort(SortRow);
+                tileList.Sort(SortRow);
             }
         }
 
@@ -477,7 +477,7 @@ public class TileManager : SceneSingleton<TileManager>
         if (!isExistMoveBlock)
         {
             //16개면서 합쳐질게 없으면 끝.
-            if (existTileSortedList.Count == (MAX_TILE * MAX_TILE) && CheckGameOverCondition() == true)
+            if (existTileList.Count == (MAX_TILE * MAX_TILE) && CheckGameOverCondition() == true)
             {
                 if (TutorialManager.Instance.tutorialMode)
                 {
@@ -591,7 +591,7 @@ public class TileManager : SceneSingleton<TileManager>
 
     public List<int> SaveArchiveData()
     {
-        int size = 4;
+        int size = MAX_TILE;
         List<int> archiveDataList = new List<int>();
         for (int x = 0; x < size; x++)
         {
@@ -631,7 +631,7 @@ public class TileManager : SceneSingleton<TileManager>
 
         int maxBlockValue = 0;
 
-        int size = 4;
+        int size = MAX_TILE;
         List<int> allTowerValueList = new List<int>();
         for (int x = 0; x < size; x++)
         {

@@ -522,7 +522,7 @@ public class MissionManager : SceneSingleton<MissionManager>
     }
 
     delegate bool CheckMissionDelegate(string conditionKey, int value, MissionData missionData);
-    bool CheckInProcessingMissions(string conditionKey, int value, CheckMissionDelegate Del)
+    bool CheckInProcessingMissions(string conditionKey, int value, CheckMissionDelegate checkMission)
     {
         if (!processingConditionKeyHashSet.Contains(conditionKey))
             return false;
@@ -533,7 +533,7 @@ public class MissionManager : SceneSingleton<MissionManager>
         {
             var missionData = missionDataDict[key];
 
-            clear |= Del(conditionKey, value, missionData);
+            clear |= checkMission(conditionKey, value, missionData);
         }
 
         return clear;

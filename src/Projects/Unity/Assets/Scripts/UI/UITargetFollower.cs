@@ -35,13 +35,12 @@ public class UITargetFollower : MonoBehaviour
 	public static Vector3 GetUICameraPosition(Camera camera, GameObject go)
 	{
 		Vector3 pos = camera.WorldToViewportPoint(go.transform.position);
-		Vector3 pos2 = pos;
-		pos2.x = pos2.x * width;
-		pos2.y = pos2.y * height;
-		pos2.x -= (width / 2);
-		pos2.y -= (height / 2);
-		pos2.z = 0;		
-		return pos2;
+		pos.x = pos.x * width;
+		pos.y = pos.y * height;
+		pos.x -= (width / 2);
+		pos.y -= (height / 2);
+		pos.z = 0;		
+		return pos;
 	}
 	private static float height = 0;
 }

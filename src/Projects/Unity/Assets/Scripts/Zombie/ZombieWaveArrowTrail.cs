@@ -36,11 +36,11 @@ public class ZombieWaveArrowTrail : TransformBehaviour
 		for(int i = 0 ; i < zombieWay.transform.childCount - 1; i++)
 		{
 			
-			Transform go1 = zombieWay.transform.GetChild(i);
-			Transform go2 = zombieWay.transform.GetChild(i+1);
+			Transform currentTransform = zombieWay.transform.GetChild(i);
+			Transform nextTransform = zombieWay.transform.GetChild(i+1);
 			
-			Vector3 startPos = go1.transform.position;
-			Vector3 targetPos = go2.transform.position;
+			Vector3 startPos = currentTransform.transform.position;
+			Vector3 targetPos = nextTransform.transform.position;
 			
 			float distant = Vector3.Distance(startPos, targetPos);
 			float time = distant / speed;

@@ -65,9 +65,9 @@ public class ZombieWaveCanvas : MonoBehaviour
 
 	}
 	// 게이지 정규화
-	private float GetGuageNormalized(int hp, int curHp)
+	private float GetGuageNormalized(int total, int cur)
 	{
-		return System.Convert.ToSingle(curHp) / System.Convert.ToSingle(hp);
+		return System.Convert.ToSingle(cur) / System.Convert.ToSingle(total);
 	}
 	public void UpdateRewardCondition(int curWaveIndex)
 	{

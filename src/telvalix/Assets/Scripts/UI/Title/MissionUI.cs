@@ -22,10 +22,10 @@ public class CurrentMissionUI : TransformBehaviour
 
     void Start()
     {
-        var notification = NotificationCenter.Instance;
-        if (notification != null)
+        var notificationCenter = NotificationCenter.Instance;
+        if (notificationCenter != null)
         {
-            notification.AddObserver(On_MissionManager_Clear_Mission, Message.MissionManager_Clear_Mission);
+            notificationCenter.AddObserver(On_MissionManager_Clear_Mission, Message.MissionManager_Clear_Mission);
         }
 
         appearPos = new Vector3(-280, 0, 0);
@@ -76,9 +76,9 @@ public class CurrentMissionUI : TransformBehaviour
         dimmedObject.SetActive(false);
 
         StopCoroutine(nameof(AppearAnimationCoroutine));
-        Func<IEnumerator> Del = DisappearAnimationCoroutine;
-        StopCoroutine(Del.Method.Name);
-        StartCoroutine(Del.Method.Name);
+        Func<IEnumerator> disappearCoroutine = DisappearAnimationCoroutine;
+        StopCoroutine(disappearCoroutine.Method.Name);
+        StartCoroutine(disappearCoroutine.Method.Name);
     }
 
     public void Show(bool autoDisappear)
@@ -96,10 +96,10 @@ public class CurrentMissionUI : TransformBehaviour
 
         PopupManager.Instance.currentPopup = gameObject;
 
-        Func<IEnumerator, object> repeatAppearAndDIsappearMission = AppearAnimationCoroutine;
-        StopCoroutine(repeatAppearAndDIsappearMission.Method.Name);
+        Func<object, IEnumerator> appearCoroutine = AppearAnimationCoroutine;
+        StopCoroutine(appearCoroutine.Method.Name);
 
-        StartCoroutine(repeatAppearAndDIsappearMission.Method.Name, autoDisappear);
+        StartCoroutine(appearCoroutine.Method.Name, autoDisappear);
     }
 
     public IEnumerator AppearAnimationCoroutine(object obj)
@@ -137,12 +137,12 @@ public class CurrentMissionUI : TransformBehaviour
     {
         isAppear = false;
 
-        float appearTime = 0.5f;
+        float disappearTime = 0.5f;
         ignoreTimeScale = true;
 
-        this.PlayAnimation<Vector3>(moveLocalFunc, new TransformData<Vector3>(appearPos, disappearPos, appearTime, TransformMethod.EaseOut));
+        this.PlayAnimation<Vector3>(moveLocalFunc, new TransformData<Vector3>(appearPos, disappearPos, disappearTime, TransformMethod.EaseOut));
 
-        yield return new WaitForSecondsRealtime(appearTime);
+        yield return new WaitForSecondsRealtime(disappearTime);
 
         gameObject.transform.localPosition = (disappearPos);
     }

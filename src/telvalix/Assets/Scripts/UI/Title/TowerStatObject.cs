@@ -38,8 +38,8 @@ public class TowerStatObject : MonoBehaviour
             //크리티컬 
             labelTitle.text = Localization.Get("mission_ui_tower_critical_rate");
             float percent = PassiveData.CRITICAL_CHANCE;
-            string title = string.Format("{0:N0}%", percent);
-            labelValue.text = title;
+            string valueText = string.Format("{0:N0}%", percent);
+            labelValue.text = valueText;
             guageSprite.spriteName = "2048_ui_stat bar_01";
             labelValue.color = colorTower;
             progress.Set(GetRate(percent, 45), true);
@@ -49,8 +49,8 @@ public class TowerStatObject : MonoBehaviour
             // 공격 속도
             labelTitle.text = Localization.Get("mission_ui_tower_attackspeed");
             float percent = (1 - PassiveData.ATTACK_SPEED) * 100;
-            string title = string.Format("+{0:N0}%", percent);
-            labelValue.text = title;
+            string valueText = string.Format("+{0:N0}%", percent);
+            labelValue.text = valueText;
             guageSprite.spriteName = "2048_ui_stat bar_01";
             labelValue.color = colorTower;
 
@@ -60,8 +60,8 @@ public class TowerStatObject : MonoBehaviour
         {
             labelTitle.text = Localization.Get("mission_ui_tower_range");
             float percent = PassiveData.ATTACK_RANGE * 100;
-            string title = string.Format("{0:N0}%", percent);
-            labelValue.text = title;
+            string valueText = string.Format("{0:N0}%", percent);
+            labelValue.text = valueText;
             guageSprite.spriteName = "2048_ui_stat bar_01";
             labelValue.color = colorTower;
             progress.Set(GetRate(percent, 270), true);
@@ -69,7 +69,7 @@ public class TowerStatObject : MonoBehaviour
         else if (towerStat == ETowerStat.Slow_Time)
         {
             labelTitle.text = Localization.Get("mission_ui_slow_time");
-            float euro = PassiveData.SLOW_TIME;
+            float slowTime = PassiveData.SLOW_TIME;
             bool canUse = false;
             ICollection<PassiveData> list = MissionManager.Instance.GetPassiveDataListByType("unlock_slow");
             foreach (var item in list)
@@ -82,13 +82,13 @@ public class TowerStatObject : MonoBehaviour
             }
             if (!canUse)
             {
-                euro = 0;
+                slowTime = 0;
             }
-            string title = string.Format("{0}s", euro);
-            labelValue.text = title;
+            string valueText = string.Format("{0}s", slowTime);
+            labelValue.text = valueText;
             guageSprite.spriteName = "2048_ui_stat bar_02";
             labelValue.color = colorSlow;
-            progress.Set(GetRate(euro, 1), true);
+            progress.Set(GetRate(slowTime, 1), true);
         }
         else if (towerStat == ETowerStat.Slow_Rate)
         {
@@ -108,8 +108,8 @@ public class TowerStatObject : MonoBehaviour
             {
                 percent = 0;
             }
-            string title = string.Format("{0:N0}%", percent);            
-            labelValue.text = title;   
+            string valueText = string.Format("{0:N0}%", percent);            
+            labelValue.text = valueText;   
             guageSprite.spriteName = "2048_ui_stat bar_02";            
             labelValue.color = colorSlow;            
             progress.Set(GetRate(percent, 50), true);
@@ -132,8 +132,8 @@ public class TowerStatObject : MonoBehaviour
             {
                 percent = 0;
             }
-            string title = string.Format("{0}m", percent);
-            labelValue.text = title;
+            string valueText = string.Format("{0}m", percent);
+            labelValue.text = valueText;
             guageSprite.spriteName = "2048_ui_stat bar_03";
             labelValue.color = colorSplash;
             progress.Set(GetRate(percent, 7), true);
