@@ -200,8 +200,7 @@ public class GameDataManager : Singleton<GameDataManager>
 			
 			if (data.Generator)
 			{
-				ZombieWaveData generatorWaveData = ZombieWaveDataGenerator.GeneratorZombieWaveData(data);
-				return generatorWaveData;
+				return ZombieWaveDataGenerator.GeneratorZombieWaveData(data);
 			}
 			else
 			{
@@ -234,8 +233,7 @@ public class GameDataManager : Singleton<GameDataManager>
 					int levelPrice = firstSkillData.Price * level;
 					float levelValue = firstSkillData.Value * level;
 					
-					SkillData newSkillData = new SkillData(level, levelPrice, levelValue);
-					return newSkillData;
+					return new SkillData(level, levelPrice, levelValue);
 				}
 			}
 		}
@@ -254,8 +252,7 @@ public class GameDataManager : Singleton<GameDataManager>
 					int levelPrice = firstSkillData.Price * level;
 					float levelValue = firstSkillData.Value;
 					
-					SkillData newSkillData = new SkillData(level, levelPrice, levelValue);
-					return newSkillData;
+					return new SkillData(level, levelPrice, levelValue);
 				}
 			}
 		}
@@ -274,8 +271,7 @@ public class GameDataManager : Singleton<GameDataManager>
 					int levelPrice = firstSkillData.Price * level;
 					float levelValue = firstSkillData.Value;
 					
-					SkillData newSkillData = new SkillData(level, levelPrice, levelValue);
-					return newSkillData;
+					return new SkillData(level, levelPrice, levelValue);
 				}
 			}
 		}

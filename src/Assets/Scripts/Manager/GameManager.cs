@@ -1581,25 +1581,25 @@ public class GameManager : SceneSingleton<GameManager>
 		float endOrthographicSize = 1.5f;
 
 		float cameraMoveTime = 3.0f;
-		float deltaTime = 0.0f;
+		float accumTime = 0.0f;
 
 		Vector3 lastTargetDir = finalTower.transform.position-mainCamera.transform.position;
 		
 		float angle = Vector3.Angle(mainCamera.transform.position, finalTower.transform.position);
 		float step = angle * Mathf.Deg2Rad / cameraMoveTime * 0.1f;
 
-		while(deltaTime < cameraMoveTime)
+		while(accumTime < cameraMoveTime)
 		{
 			float speed = step * Time.deltaTime;
 
-			float orthographicSize = Mathf.Lerp(normalOrthographicSize, endOrthographicSize, deltaTime/cameraMoveTime);
+			float orthographicSize = Mathf.Lerp(normalOrthographicSize, endOrthographicSize, accumTime/cameraMoveTime);
 			mainCamera.orthographicSize = orthographicSize;
 
 			Vector3 targetDir = finalTower.transform.position - mainCamera.transform.position;
 			Vector3 newDir = Vector3.RotateTowards (mainCamera.transform.forward, targetDir, speed, 0f);
 			mainCamera.transform.rotation = Quaternion.LookRotation (newDir);
 			
-			deltaTime += Time.deltaTime;
+			accumTime += Time.deltaTime;
 
 			yield return null;
 		}

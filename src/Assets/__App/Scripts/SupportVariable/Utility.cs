@@ -76,14 +76,12 @@ public static class Utility
     public static MemoryStream GetMemoryStreamAt(string _path)
     {
         TextAsset xmlFile = Resources.Load(_path, typeof(TextAsset)) as TextAsset;
-        MemoryStream stream = new MemoryStream(xmlFile.bytes);
-        return stream;
+        return new MemoryStream(xmlFile.bytes);
     }
     public static MemoryStream GetMemoryStreamWithString(string _s)
     {
         byte[] data = Encoding.UTF8.GetBytes(_s);
-        MemoryStream stream = new MemoryStream(data);
-        return stream;
+        return new MemoryStream(data);
     }
     public static XmlNodeList GetXmlNodeListAt(string _path, string nodeName)
     {
@@ -102,8 +100,7 @@ public static class Utility
         XmlReader reader = new XmlTextReader(_stream);
         XmlDocument xdoc = new XmlDocument();
         xdoc.Load(reader);
-        XmlNodeList nodeList = xdoc.GetElementsByTagName(nodeName);
-        return nodeList;
+        return xdoc.GetElementsByTagName(nodeName);
     }
     public static int XmlParseInt(XmlNode _node, string _key)
     {
@@ -118,8 +115,7 @@ public static class Utility
         }
         try
         {
-            int value = int.Parse(_node[_key].InnerText);
-            return value;
+            return int.Parse(_node[_key].InnerText);
         }
         catch (System.Exception)
         {
@@ -139,8 +135,7 @@ public static class Utility
         }
         try
         {
-            float value = float.Parse(_node[_key].InnerText, System.Globalization.CultureInfo.InvariantCulture);
-            return value;
+            return float.Parse(_node[_key].InnerText, System.Globalization.CultureInfo.InvariantCulture);
         }
         catch (System.Exception)
         {
@@ -271,8 +266,7 @@ public static class Utility
             return default(T);
         }
         Debug.Log(jsonData);
-        T result = Json.Deserialize<T>(jsonData);
-        return result;
+        return Json.Deserialize<T>(jsonData);
     }
     public static bool SaveDataToJSON(string path, object obj)
     {
@@ -371,8 +365,7 @@ public static class Utility
         byte[] bytes = Load(_path);
         if (_path == null || bytes == null)
             return null;
-        string s = Encoding.UTF8.GetString(bytes);
-        return s;
+        return Encoding.UTF8.GetString(bytes);
     }
     static string loadStringFromPref(string _key)
     {
@@ -384,8 +377,7 @@ public static class Utility
         {
             return null;
         }
-        string s = PlayerPrefs.GetString(_key);
-        return s;
+        return PlayerPrefs.GetString(_key);
     }
     public static bool Save(string fileName, byte[] bytes)
     {
@@ -451,8 +443,7 @@ public static class Utility
         {
             return default(T);
         }
-        T value = parseValue<T>(s);
-        return value;
+        return parseValue<T>(s);
     }
     public static bool saveValue<T>(string _path, T _value)
     {
@@ -491,8 +482,7 @@ public static class Utility
     }
     static public string lineChangeConvertedString(string _origin)
     {
-        string changed = _origin.Replace("/", "\n");
-        return changed;
+        return _origin.Replace("/", "\n");
     }
     static public void ShuffleList<T>(List<T> list)
     {
