@@ -171,8 +171,6 @@ public class TutorialManager : SceneSingleton<TutorialManager> {
     }
 
     private GameObject MakeSwiftGuide(TutorialData tutorialData) {
-        string actionData = tutorialData.ActionData;
-
         TutorialSwifeGuideUI tutorialSwifeGuideUI = GameObjectPool.Instantiate<TutorialSwifeGuideUI>(this.tutorialSwifeGuideUiSample);
         tutorialSwifeGuideUI.transform.parent = uiParent.transform;
         tutorialSwifeGuideUI.transform.localScale = Vector3.one;
@@ -202,8 +200,6 @@ public class TutorialManager : SceneSingleton<TutorialManager> {
 
     private GameObject MakeSkillGuide(TutorialData tutorialData) {
         SceneSingleton<UIControlManager>.Instance.ShowSkillUI();
-
-        string actionData = tutorialData.ActionData;
 
         TutorialSkillGuideUI tutorialSkillGuideUI = GameObjectPool.Instantiate<TutorialSkillGuideUI>(this.tutorialSkillGuideUiSample);
         tutorialSkillGuideUI.transform.parent = uiParent.transform;

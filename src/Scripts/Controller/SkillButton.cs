@@ -187,13 +187,13 @@ public class SkillButton : MonoBehaviour
 
   private IEnumerator CreateCoolTimeAnimationCoroutine()
   {
-    var deltaTime = 0.0f;
+    var accumTime = 0.0f;
     
-    while (deltaTime < coolTime)
+    while (accumTime < coolTime)
     {
-      deltaTime += Time.deltaTime;
+      accumTime += Time.deltaTime;
       
-      var fillAmount = deltaTime / coolTime;
+      var fillAmount = accumTime / coolTime;
       coolTimeSprite.fillAmount = 1f - fillAmount;
       
       yield return null;

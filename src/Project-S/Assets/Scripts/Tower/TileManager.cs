@@ -159,8 +159,7 @@ public class TileManager : SceneSingleton<TileManager>
         }
 
         int randomIndex = UnityEngine.Random.Range(0, emptyTileList.Count);
-        Tile findTile = emptyTileList[randomIndex];
-        return findTile;
+        return emptyTileList[randomIndex];
     }
 
     public BattleFieldTile GetBattleFieldTile(Vector2 coords)

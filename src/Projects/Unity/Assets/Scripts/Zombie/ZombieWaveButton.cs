@@ -74,11 +74,11 @@ public class ZombieWaveButton : MonoBehaviour
 	}
 	private IEnumerator CreateCoolTimeAnimationCoroutine()
 	{
-		float deltaTime = 0.0f;
-		while(deltaTime < coolTime)
+		float accumTime = 0.0f;
+		while(accumTime < coolTime)
 		{
-			deltaTime += Time.deltaTime;
-			float fillAmount = deltaTime / coolTime;
+			accumTime += Time.deltaTime;
+			float fillAmount = accumTime / coolTime;
 			coolTimeSprite.fillAmount = 1.0f - fillAmount;
 			yield return null;
 		}
