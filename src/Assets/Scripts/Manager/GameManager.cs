@@ -1683,9 +1683,9 @@ public class GameManager : SceneSingleton<GameManager>
 		
 		yield return new WaitForSeconds(0.5f);
 		
-		Dictionary<string, object> userInfo1 = new Dictionary<string, object>();
-		userInfo1.Add("zombie", zombieThrowData.zombie);
-		SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.GameManager_Zombie_Throw_End, userInfo1);
+		Dictionary<string, object> throwEndUserInfo = new Dictionary<string, object>();
+		throwEndUserInfo.Add("zombie", zombieThrowData.zombie);
+		SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.GameManager_Zombie_Throw_End, throwEndUserInfo);
 
 		if(!string.IsNullOrEmpty(zombieThrowData.zombie.ZombieData.Option) && zombieThrowData.zombie.ZombieData.Option.Contains("zoom_throw"))
 		{ 

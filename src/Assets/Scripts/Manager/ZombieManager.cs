@@ -54,7 +54,7 @@ public class ZombieManager : SceneSingleton<ZombieManager>
 		this.zombiePrefabSampleDict = new Dictionary<string, GameObject> ();
 
 		GameObject[] loadedPrefabs = Resources.LoadAll<GameObject> ("Prefabs/Zombie/");
-		List<GameObject> tmpPrefabList = new List<GameObject> ();
+		List<GameObject> pooledObjectList = new List<GameObject> ();
 
 		for (int i = 0; i < loadedPrefabs.Length; ++i)
 		{
@@ -69,15 +69,15 @@ public class ZombieManager : SceneSingleton<ZombieManager>
 				{
 					GameObject instantiateObject = GameObjectPool.Instantiate (loadedPrefabs [i]);
 					instantiateObject.transform.parent = this.zombieLayoutParent.transform;
-					tmpPrefabList.Add (instantiateObject);
+					pooledObjectList.Add (instantiateObject);
 				}
 			}
 		}
 
-		for (int i = 0; i < tmpPrefabList.Count; ++i)
-			GameObjectPool.Destroy (tmpPrefabList [i]);
+		for (int i = 0; i < pooledObjectList.Count; ++i)
+			GameObjectPool.Destroy (pooledObjectList [i]);
 		
-		tmpPrefabList.Clear ();
+		pooledObjectList.Clear ();
 	}
 
 	public void Reset()
