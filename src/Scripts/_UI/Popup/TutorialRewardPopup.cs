@@ -22,8 +22,8 @@ public class TutorialRewardPopup : MonoBehaviour
 	{
 		for(int i=0;i<itemList.Count;++i)
 		{
-			TutorialRewardItem itemData =  itemList[i];
-			itemData.SetItemCount(rewardCount);
+			TutorialRewardItem rewardItem =  itemList[i];
+			rewardItem.SetItemCount(rewardCount);
 		}
 	}
 
@@ -35,8 +35,8 @@ public class TutorialRewardPopup : MonoBehaviour
 		// ItemCount를 저장한다.
 		for(int i=0;i<itemList.Count;++i)
 		{
-			TutorialRewardItem itemData =  itemList[i];
-			SceneSingleton<ItemManager>.Instance.AddItem(itemData.itemType, rewardCount, true);
+			TutorialRewardItem rewardItem =  itemList[i];
+			SceneSingleton<ItemManager>.Instance.AddItem(rewardItem.itemType, rewardCount, true);
 		}
 
 		SceneSingleton<PopupManager>.Instance.ClosedPopup(this.gameObject);
